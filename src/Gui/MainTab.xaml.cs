@@ -5,9 +5,6 @@ using System.Windows.Threading;
 using System.Threading;
 using Microsoft.Win32;
 using System.Management;
-using globalDefines;
-using globalVar;
-using FormatPressure;
 
 namespace WelsaLix
 {

@@ -11,7 +11,7 @@ namespace WelsaLix
     /// </summary>
     public partial class AutoSeqProgressBar : Window
     {
-        private ProgressBar progress = new ProgressBar();
+        private System.Windows.Controls.ProgressBar progress = new System.Windows.Controls.ProgressBar();
 
         public AutoSeqProgressBar()
         {

@@ -7,7 +7,6 @@ using System.Windows.Shapes;
 using System;
 using CommClass;
 using RegClass;
-using DcLoadComProt;
 using DisplayClass;
 
 
