@@ -312,5 +312,31 @@ namespace WelsaLix
             }
             win.ShowDialog();
         }
+
+        // the inc/dec steps are a program setting, kept in the registry in every mode
+        public void UpdateResSettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+            string queryChan = module;
+
+            if (globalVar.iInterfaceBus > 0)
+            {
+                if (globalVar.iModelSeries == 4)
+                {
+                    wrCommand.WriteData(0, "CHAN " + module + "\n");
+                    queryChan = wrCommand.QueryData(0, "CHAN?\n");
+                }
+                else
+                    queryChan = "1";
+            }
+
+            string ab = ChannelLetter(int.Parse(queryChan.Replace("A", "").Replace("B", "")));
+            SaveSettings("ModuleResolution" + queryChan,
+                new[] { "dCCresolution" + ab + queryChan, "dCRresolution" + ab + queryChan, "dCVresolution" + ab + queryChan, "dCPresolution" + ab + queryChan },
+                new[] { "xTxtCCmode", "xTxtCRmode", "xTxtCVmode", "xTxtCPmode" }, module);
+
+            this.Close();
+        }
     }
 }

@@ -328,5 +328,74 @@ namespace WelsaLix
             }
             xGenWin.ShowDialog();
         }
+
+        public GenericWin()
+        {
+            NameScope.SetNameScope(this, new NameScope());
+        }
+
+        // Enter is taken and moves to the next box
+        public void TextBoxEnterPressed_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key != Key.Return) return;
+            e.Handled = true;
+            (sender as UIElement).MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+        }
+
+        public void xBtnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        // the module ("1".."4", "1A".."4B") of a pop-up's Update button
+        private string UpdateModule(object sender, out int axis)
+        {
+            string module;
+            wrCommand = new CommClass.procCommands();
+            dmCmd = new DisplayClass.displayMethods();
+            dmCmd.QueryChannel((sender as Button).Name.ToString(), out axis, out module);
+            return module;
+        }
+
+        private string PopupText(string name)
+        {
+            return ((TextBox)this.FindName(name)).Text;
+        }
+
+        // "" for a single module, "A" or "B" for the selected channel of a dual module
+        private static string ChannelLetter(int axis)
+        {
+            if (globalVar.iDisplayModule[axis] == 1) return "";
+            return (globalVar.iChannelSelected[axis] == 1) ? "A" : "B";
+        }
+
+        // over a bus: CHAN <module>, then "<command> <value>" for each box the pop-up queried
+        private void SendSettings(string module, string[] commands, string[] boxes)
+        {
+            wrCommand.WriteData(0, "CHAN " + module + "\n");
+            for (int i = 0; i < commands.Length; i++)
+                wrCommand.WriteData(0, commands[i] + " " + PopupText(boxes[i] + module) + "\n");
+        }
+
+        // in simulation: each box into the registry key its Query reads
+        private void SaveSettings(string section, string[] keys, string[] boxes, string module)
+        {
+            for (int i = 0; i < keys.Length; i++)
+                RegClass.registryCall.SaveSetting(section, keys[i], PopupText(boxes[i] + module));
+        }
+
+        public void UpdateOCPsettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+            string[] boxes = { "xTxtIstar", "xTxtIstep", "xTxtIstop", "xTxtVoltTh" };
+
+            if (globalVar.iInterfaceBus > 0)
+                SendSettings(module, new[] { "OCP:START", "OCP:STEP", "OCP:STOP", "VTH" }, boxes);
+            else
+                SaveSettings("OcpSettings" + module, new[] { "OcpStart" + module, "OcpStep" + module, "OcpStop" + module, "OcpVth" + module }, boxes, module);
+
+            this.Close();
+        }
     }
 }

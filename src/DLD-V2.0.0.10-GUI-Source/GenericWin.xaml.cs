@@ -374,5 +374,39 @@ namespace WelsaLix
             confWin.ShowDialog();
 
         }
+
+        // Continuous locks the time box, Time opens it
+        public void xShortContTime_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module;
+            dmCmd = new DisplayClass.displayMethods();
+            dmCmd.QueryChannel((sender as RadioButton).Name.ToString(), out axis, out module);
+            TextBox tbTime = (TextBox)this.FindName("xTxtTimeShort" + module);
+            RadioButton rbTime = (RadioButton)this.FindName("rShortTime" + module);
+            tbTime.IsReadOnly = !(rbTime.IsChecked == true);
+        }
+
+        public void UpdateShortSettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+            bool bContinuous = ((RadioButton)this.FindName("rShortCont" + module)).IsChecked == true;
+            string sTime = PopupText("xTxtTimeShort" + module);
+
+            if (globalVar.iInterfaceBus > 0)
+            {
+                SendSettings(module, new[] { "SVH", "SVL" }, new[] { "xTxtVoltHi", "xTxtVoltLo" });
+                wrCommand.WriteData(0, "STIME " + (bContinuous ? "0" : sTime) + "\n");
+            }
+            else
+            {
+                string registryPath = "ShortSettings" + module;
+                SaveSettings(registryPath, new[] { "ShortVoltHigh" + module, "ShortVoltLow" + module }, new[] { "xTxtVoltHi", "xTxtVoltLo" }, module);
+                registryCall.SaveSetting(registryPath, "ShortContTime" + module, bContinuous ? "0.0" : sTime);
+            }
+
+            this.Close();
+        }
    }
 }

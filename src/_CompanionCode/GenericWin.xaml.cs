@@ -349,5 +349,30 @@ namespace WelsaLix
             #endregion
         }
         #endregion
+
+        public void UpdateDYNsettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+
+            if (globalVar.iInterfaceBus > 0)
+                SendSettings(module, new[] { "PERD:HIGH", "PERD:LOW", "RISE", "FALL" }, new[] { "xTxtTimeHi", "xTxtTimeLo", "xTxtRise", "xTxtFall" });
+            else
+            {
+                string strTimeHi = PopupText("xTxtTimeHi" + module);
+                string strTimeLo = PopupText("xTxtTimeLo" + module);
+                RegClass.registryCall.SaveSetting("ModuleDynSettings" + module, "ModuleDynTimeHi" + module, strTimeHi);
+                RegClass.registryCall.SaveSetting("ModuleDynSettings" + module, "ModuleDynTimeLo" + module, strTimeLo);
+
+                // the simulation reads the times of the channel while it runs
+                string ch = ChannelLetter(axis);
+                double[] timeHigh = (ch == "") ? globalVar.dDYNtimeHighOn : (ch == "A") ? globalVar.dDYNtimeHighOnA : globalVar.dDYNtimeHighOnB;
+                double[] timeLow = (ch == "") ? globalVar.dDYNtimeLowOn : (ch == "A") ? globalVar.dDYNtimeLowOnA : globalVar.dDYNtimeLowOnB;
+                timeHigh[axis] = double.Parse(strTimeHi);
+                timeLow[axis] = double.Parse(strTimeLo);
+            }
+
+            this.Close();
+        }
     }
 }

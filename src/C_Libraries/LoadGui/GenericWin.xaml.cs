@@ -627,5 +627,24 @@ namespace WelsaLix
             limitWin.ShowDialog();         
         } 
 
+
+        public void UpdateLimitSettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+            string[] boxes = { "xTxtVoltHi", "xTxtVoltLo", "xTxtCurrHi", "xTxtCurrLo", "xTxtPowerHi", "xTxtPowerLo" };
+
+            if (globalVar.iInterfaceBus > 0)
+                SendSettings(module, new[] { "LIM:VOLT:HIGH", "LIM:VOLT:LOW", "LIM:CURR:HIGH", "LIM:CURR:LOW", "LIM:POW:HIGH", "LIM:POW:LOW" }, boxes);
+            else
+            {
+                string ab = ChannelLetter(axis);
+                SaveSettings("NGLimits" + module,
+                    new[] { "NGLimitVoltHigh" + ab + module, "NGLimitVoltLow" + ab + module, "NGLimitCurrHigh" + ab + module,
+                            "NGLimitCurrLow" + ab + module, "NGLimitPowerHigh" + ab + module, "NGLimitPowerLow" + ab + module }, boxes, module);
+            }
+
+            this.Close();
+        }
       }
 }

@@ -1320,5 +1320,123 @@ namespace WelsaLix
                 }
             }
         }
+
+        private void measurementTimer_Tick(object sender, EventArgs e)
+        {
+            PerformMeasurement();
+        }
+
+        // the newest readings of a module into its read-out boxes on every tab; a power box whose
+        // PRESET value is being typed is left alone
+        private void UpdateMeasDisplay(string chan)
+        {
+            int iChan = int.Parse(chan);
+            string[] sChannels = (globalVar.iDisplayModule[iChan] == 1) ? new[] { "" } : new[] { "A", "B" };
+
+            foreach (string ch in sChannels)
+            {
+                string sPanel = (ch == "") ? "S" + chan : "D" + chan + ch;
+                string sVolt = ForDisplay(MeasString(iChan, ch, 'V'));
+                string sCurr = ForDisplay(MeasString(iChan, ch, 'I'));
+                string sPower = ForDisplay(MeasString(iChan, ch, 'P'));
+                bool bEditing = PresetEditFlags(chan + ch)[iChan];
+
+                foreach (string sTab in new[] { "", "S", "Ps" })
+                {
+                    ((System.Windows.Controls.TextBox)this.FindName(sTab + "txtVolt" + sPanel)).Text = sVolt;
+                    ((System.Windows.Controls.TextBox)this.FindName(sTab + "txtCurr" + sPanel)).Text = sCurr;
+                    if (sTab == "Ps" || !bEditing)
+                        ((System.Windows.Controls.TextBox)this.FindName(sTab + "txtPower" + sPanel)).Text = sPower;
+                }
+
+                if (iChan == 1 && ch == "")
+                {
+                    wtxtVoltS1.Text = sVolt;
+                    wtxtCurrS1.Text = sCurr;
+                    wtxtPowerS1.Text = sPower;
+                }
+            }
+        }
+
+        // latest reading of a channel ("", "A" or "B"): q = 'V', 'I' or 'P'; simulated or measured
+        private string MeasString(int iChan, string ch, char q)
+        {
+            bool bSim = globalVar.iInterfaceBus == 0;
+            string[] sValues;
+
+            if (q == 'V')
+                sValues = (ch == "") ? (bSim ? globalVar.sSimMeasVolt : globalVar.sMeasVolt) : (ch == "A") ? (bSim ? globalVar.sSimMeasVoltA : globalVar.sMeasVoltA) : (bSim ? globalVar.sSimMeasVoltB : globalVar.sMeasVoltB);
+            else if (q == 'I')
+                sValues = (ch == "") ? (bSim ? globalVar.sSimMeasCurr : globalVar.sMeasCurr) : (ch == "A") ? (bSim ? globalVar.sSimMeasCurrA : globalVar.sMeasCurrA) : (bSim ? globalVar.sSimMeasCurrB : globalVar.sMeasCurrB);
+            else
+                sValues = (ch == "") ? (bSim ? globalVar.sSimMeasPower : globalVar.sMeasPower) : (ch == "A") ? (bSim ? globalVar.sSimMeasPowerA : globalVar.sMeasPowerA) : (bSim ? globalVar.sSimMeasPowerB : globalVar.sMeasPowerB);
+
+            return sValues[iChan];
+        }
+
+        // the reading as a number (NaN when it is none): simulated readings are written in the current culture,
+        // the instrument answers with a decimal point
+        private double MeasValue(int iChan, string ch, char q)
+        {
+            double dValue;
+            System.Globalization.CultureInfo culture = (globalVar.iInterfaceBus == 0) ? System.Globalization.CultureInfo.CurrentCulture : System.Globalization.CultureInfo.InvariantCulture;
+            if (double.TryParse(MeasString(iChan, ch, q), System.Globalization.NumberStyles.Float, culture, out dValue)) return dValue;
+            return double.NaN;
+        }
+
+        // an instrument reading in the display's format (simulated readings come formatted)
+        private string ForDisplay(string sValue)
+        {
+            double dValue;
+            string strFormat;
+            if (globalVar.iInterfaceBus == 0 || sValue == null) return sValue;
+            if (!double.TryParse(sValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue)) return sValue;
+            dmCmd.QueryNumberFormat(sValue, out strFormat);
+            return dValue.ToString(strFormat);
+        }
+
+        // starts or stops the three chart timers of a module
+        private void SetChartingState(int chan, bool state)
+        {
+            System.Windows.Threading.DispatcherTimer[][] timers =
+            {
+                null,
+                new[] { updateVoltCollectionTimer1, updateCurrCollectionTimer1, updatePowerCollectionTimer1 },
+                new[] { updateVoltCollectionTimer2, updateCurrCollectionTimer2, updatePowerCollectionTimer2 },
+                new[] { updateVoltCollectionTimer3, updateCurrCollectionTimer3, updatePowerCollectionTimer3 },
+                new[] { updateVoltCollectionTimer4, updateCurrCollectionTimer4, updatePowerCollectionTimer4 }
+            };
+
+            foreach (System.Windows.Threading.DispatcherTimer timer in timers[chan])
+                timer.IsEnabled = state;
+        }
+
+        // the newest reading of the module's selected channel into its chart
+        private void AddChartPoint(int iChan, char q)
+        {
+            double dValue = MeasValue(iChan, SelectedChannel(iChan).Substring(1), q);
+            if (double.IsNaN(dValue)) return;
+            DateTime now = DateTime.Now;
+
+            if (q == 'V')
+                new[] { null, voltagePointCollection1, voltagePointCollection2, voltagePointCollection3, voltagePointCollection4 }[iChan].Add(new WelsaLix.DataViewModel.VoltagePoint(dValue, now));
+            else if (q == 'I')
+                new[] { null, currentPointCollection1, currentPointCollection2, currentPointCollection3, currentPointCollection4 }[iChan].Add(new WelsaLix.DataViewModel.CurrentPoint(dValue, now));
+            else
+                new[] { null, powerPointCollection1, powerPointCollection2, powerPointCollection3, powerPointCollection4 }[iChan].Add(new WelsaLix.DataViewModel.PowerPoint(dValue, now));
+        }
+
+        private void updateVoltCollectionTimer1_Tick(object sender, EventArgs e) { AddChartPoint(1, 'V'); }
+        private void updateVoltCollectionTimer2_Tick(object sender, EventArgs e) { AddChartPoint(2, 'V'); }
+        private void updateVoltCollectionTimer3_Tick(object sender, EventArgs e) { AddChartPoint(3, 'V'); }
+        private void updateVoltCollectionTimer4_Tick(object sender, EventArgs e) { AddChartPoint(4, 'V'); }
+        private void updateCurrCollectionTimer1_Tick(object sender, EventArgs e) { AddChartPoint(1, 'I'); }
+        private void updateCurrCollectionTimer2_Tick(object sender, EventArgs e) { AddChartPoint(2, 'I'); }
+        private void updateCurrCollectionTimer3_Tick(object sender, EventArgs e) { AddChartPoint(3, 'I'); }
+        private void updateCurrCollectionTimer4_Tick(object sender, EventArgs e) { AddChartPoint(4, 'I'); }
+        private void updatePowerCollectionTimer1_Tick(object sender, EventArgs e) { AddChartPoint(1, 'P'); }
+        private void updatePowerCollectionTimer2_Tick(object sender, EventArgs e) { AddChartPoint(2, 'P'); }
+        private void updatePowerCollectionTimer3_Tick(object sender, EventArgs e) { AddChartPoint(3, 'P'); }
+        private void updatePowerCollectionTimer4_Tick(object sender, EventArgs e) { AddChartPoint(4, 'P'); }
     }
 }

@@ -3,10 +3,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Windows.Input;
+using System.Windows.Threading;
 using System.Windows.Markup;
 
 using NationalInstruments.NI4882;
 using Microsoft.Win32;
+using Microsoft.Research.DynamicDataDisplay;
 
 
 namespace WelsaLix
@@ -476,5 +482,396 @@ namespace WelsaLix
 
             updateCombo.SelectedIndex = 0; // reset the selection of this combo.
         }
+
+        #region plain method of initializing combo boxes
+
+        // channel choice of the chart log grids of a dual module: index 0 = channel A, 1 = channel B
+        private void LoadAllComboChans()
+        {
+            try
+            {
+                foreach (string sSet in new[] { "", "o", "t" })
+                    for (int i = 1; i < 5; i++)
+                        foreach (string ch in new[] { "A", "B" })
+                        {
+                            ComboBox chanCombo = (ComboBox)this.FindName(sSet + "comboToggleChan" + i + ch);
+                            chanCombo.Items.Add(i + "A");
+                            chanCombo.Items.Add(i + "B");
+                            chanCombo.SelectedIndex = (ch == "A") ? 0 : 1;
+                        }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void LoadAllComboColors()
+        {
+            try
+            {
+                for (int i = 1; i < 5; i++)
+                    foreach (string ch in new[] { "", "A", "B" })
+                    {
+                        ComboBox colorCombo = (ComboBox)this.FindName("comboChartColor" + i + ch);
+                        foreach (string sItem in new[] { "Color", "Default", "Custom Background", "Custom Header", "Custom Voltage Trace", "Custom Current Trace", "Custom Power Trace" })
+                            colorCombo.Items.Add(sItem);
+                        colorCombo.SelectedIndex = 0;
+                    }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+        #endregion
+
+        #region chart colours
+        // the chart part of the module a colour combo belongs to: ("ocomboChartColor1A", "plotter") -> oplotter1
+        private Control ChartPart(string comboName, string sPart)
+        {
+            return (Control)this.FindName(comboName.Substring(0, comboName.IndexOf("comboChartColor")) + sPart + ChartModule(comboName));
+        }
+
+        private int ChartModule(string comboName)
+        {
+            int ichan;
+            string sSens;
+            dmCmd.QueryChannel(comboName, out ichan, out sSens);
+            return ichan;
+        }
+
+        private bool PickColor(out Color color)
+        {
+            color = Colors.Black;
+            using (System.Windows.Forms.ColorDialog dlg = new System.Windows.Forms.ColorDialog())
+            {
+                if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK) return false;
+                color = Color.FromArgb(dlg.Color.A, dlg.Color.R, dlg.Color.G, dlg.Color.B);
+                return true;
+            }
+        }
+
+        private void SetTraceColor(LineGraph trace, Color color)
+        {
+            if (trace != null) trace.LinePen = new Pen(new SolidColorBrush(color), 2);
+        }
+
+        private void DefaultColor(string comboName)
+        {
+            int ichan = ChartModule(comboName);
+            ChartPart(comboName, "plotter").ClearValue(Control.BackgroundProperty);
+            foreach (string sPart in new[] { "headerTitile", "voltageLegend", "currentLegend", "powerLegend" })
+                ChartPart(comboName, sPart).ClearValue(Control.ForegroundProperty);
+            SetTraceColor(voltGraph[ichan], Colors.Cyan);
+            SetTraceColor(currGraph[ichan], Colors.Magenta);
+            SetTraceColor(powerGraph[ichan], Colors.Yellow);
+        }
+
+        private void BGColorOptions(string comboName)
+        {
+            Color color;
+            if (PickColor(out color)) ChartPart(comboName, "plotter").Background = new SolidColorBrush(color);
+        }
+
+        private void HeaderColorOptions(string comboName)
+        {
+            Color color;
+            if (PickColor(out color)) ChartPart(comboName, "headerTitile").Foreground = new SolidColorBrush(color);
+        }
+
+        private void VTColorOptions(string comboName)
+        {
+            TraceColorOptions(comboName, "voltageLegend", voltGraph);
+        }
+
+        private void CTColorOptions(string comboName)
+        {
+            TraceColorOptions(comboName, "currentLegend", currGraph);
+        }
+
+        private void PTColorOptions(string comboName)
+        {
+            TraceColorOptions(comboName, "powerLegend", powerGraph);
+        }
+
+        private void TraceColorOptions(string comboName, string sLegend, LineGraph[] traces)
+        {
+            Color color;
+            if (!PickColor(out color)) return;
+            ChartPart(comboName, sLegend).Foreground = new SolidColorBrush(color);
+            SetTraceColor(traces[ChartModule(comboName)], color);
+        }
+        #endregion
+
+        #region data logging
+        // sender "ochkLogDataFile1A" -> set "o", key "1A", module 1, channel "A"
+        private void LogTarget(object sender, string sBase, out string sSet, out string sKey, out int ichan, out string ch)
+        {
+            string sName = ((FrameworkElement)sender).Name;
+            sSet = sName.Substring(0, sName.IndexOf(sBase));
+            sKey = sName.Substring(sSet.Length + sBase.Length);
+            ichan = int.Parse(sKey.Substring(0, 1));
+            ch = sKey.Substring(1);
+        }
+
+        private DispatcherTimer LogTimer(int ichan, string ch)
+        {
+            if (ch == "A") return new[] { null, logToFile1A, logToFile2A, logToFile3A, logToFile4A }[ichan];
+            if (ch == "B") return new[] { null, logToFile1B, logToFile2B, logToFile3B, logToFile4B }[ichan];
+            return new[] { null, logToFile1, logToFile2, logToFile3, logToFile4 }[ichan];
+        }
+
+        private string[] LogPaths(string ch)
+        {
+            return (ch == "A") ? globalVar.sPathFileNameA : (ch == "B") ? globalVar.sPathFileNameB : globalVar.sPathFileName;
+        }
+
+        private bool[] LogFilesCreated(string ch)
+        {
+            return (ch == "A") ? globalVar.bFileNameCreatedA : (ch == "B") ? globalVar.bFileNameCreatedB : globalVar.bFileNameCreated;
+        }
+
+        // start or stop logging a channel at the interval (seconds) typed beside it
+        private void logDataToFile_Click(object sender, RoutedEventArgs e)
+        {
+            string sSet, sKey, ch;
+            int ichan;
+            CheckBox logCheck = (CheckBox)sender;
+            LogTarget(sender, "chkLogDataFile", out sSet, out sKey, out ichan, out ch);
+            DispatcherTimer logTimer = LogTimer(ichan, ch);
+
+            if (logCheck.IsChecked != true)
+            {
+                logTimer.Stop();
+                return;
+            }
+
+            string sPath = ((TextBox)this.FindName(sSet + "txtPathFileName" + sKey)).Text.Trim();
+            if (sPath == "") sPath = BrowseLogFile(sSet, sKey);
+            double dInterval;
+            if (sPath == "")
+            {
+                logCheck.IsChecked = false;
+                return;
+            }
+            if (!double.TryParse(((TextBox)this.FindName(sSet + "txtInterval" + sKey)).Text, out dInterval) || dInterval <= 0)
+            {
+                MessageBox.Show("Enter the logging interval in seconds", "Entry Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                logCheck.IsChecked = false;
+                return;
+            }
+            if (sPath != LogPaths(ch)[ichan])
+            {
+                LogPaths(ch)[ichan] = sPath;
+                LogFilesCreated(ch)[ichan] = false;
+            }
+            logTimer.Interval = TimeSpan.FromSeconds(dInterval);
+            logTimer.Start();
+        }
+
+        private void dataFileBrowse_Click(object sender, RoutedEventArgs e)
+        {
+            string sSet, sKey, ch;
+            int ichan;
+            LogTarget(sender, "btnFileOpen", out sSet, out sKey, out ichan, out ch);
+            BrowseLogFile(sSet, sKey);
+        }
+
+        // asks for the log file of a channel and shows it in its path box; "" when none was chosen
+        private string BrowseLogFile(string sSet, string sKey)
+        {
+            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
+            dlg.DefaultExt = ".csv";
+            dlg.Filter = "CSV Files (*.csv)|*.csv|All Files (*.*)|*.*";
+            dlg.Title = "Save As";
+            dlg.OverwritePrompt = false;
+
+            if (dlg.ShowDialog() != true) return "";
+
+            TextBox pathBox = (TextBox)this.FindName(sSet + "txtPathFileName" + sKey);
+            pathBox.Text = dlg.FileName;
+            pathBox.CaretIndex = pathBox.Text.Length;
+            var rect = pathBox.GetRectFromCharacterIndex(pathBox.CaretIndex);
+            pathBox.ScrollToHorizontalOffset(rect.Right);
+            return dlg.FileName;
+        }
+
+        // appends the channel's latest reading to its log file: CSV, a header line in a new file
+        private void LogLine(int ichan, string ch)
+        {
+            string sPath = LogPaths(ch)[ichan];
+            try
+            {
+                StringBuilder sbLine = new StringBuilder();
+                if (!LogFilesCreated(ch)[ichan] && (!File.Exists(sPath) || new FileInfo(sPath).Length == 0))
+                    sbLine.Append("Date,Time,Voltage(V),Current(A),Power(W)\r\n");
+                DateTime now = DateTime.Now;
+                sbLine.Append(now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)).Append(',')
+                      .Append(now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture));
+                foreach (char q in new[] { 'V', 'I', 'P' })
+                {
+                    double dValue = MeasValue(ichan, ch, q);
+                    sbLine.Append(',').Append(double.IsNaN(dValue) ? MeasString(ichan, ch, q) : dValue.ToString(CultureInfo.InvariantCulture));
+                }
+                File.AppendAllText(sPath, sbLine.Append("\r\n").ToString());
+                LogFilesCreated(ch)[ichan] = true;
+            }
+            catch (Exception ex)
+            {
+                LogTimer(ichan, ch).Stop();
+                foreach (string sSet in new[] { "", "o", "t" })
+                    ((CheckBox)this.FindName(sSet + "chkLogDataFile" + ichan + ch)).IsChecked = false;
+                MessageBox.Show(ex.Message, "Writing to File Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
+        }
+
+        private void logToFile1_Tick(object sender, EventArgs e) { LogLine(1, ""); }
+        private void logToFile2_Tick(object sender, EventArgs e) { LogLine(2, ""); }
+        private void logToFile3_Tick(object sender, EventArgs e) { LogLine(3, ""); }
+        private void logToFile4_Tick(object sender, EventArgs e) { LogLine(4, ""); }
+        private void logToFile1A_Tick(object sender, EventArgs e) { LogLine(1, "A"); }
+        private void logToFile1B_Tick(object sender, EventArgs e) { LogLine(1, "B"); }
+        private void logToFile2A_Tick(object sender, EventArgs e) { LogLine(2, "A"); }
+        private void logToFile2B_Tick(object sender, EventArgs e) { LogLine(2, "B"); }
+        private void logToFile3A_Tick(object sender, EventArgs e) { LogLine(3, "A"); }
+        private void logToFile3B_Tick(object sender, EventArgs e) { LogLine(3, "B"); }
+        private void logToFile4A_Tick(object sender, EventArgs e) { LogLine(4, "A"); }
+        private void logToFile4B_Tick(object sender, EventArgs e) { LogLine(4, "B"); }
+        #endregion
+
+        #region command line and command macros
+        // sends the typed command to the module's channel; a query's answer shows in the receive box
+        private void SendCmdLine(int ichan, ComboBox cmdCombo, TextBlock receiveBlock)
+        {
+            string sCmd = (cmdCombo.Text ?? "").Trim();
+            if (sCmd == "") return;
+            wrCommand = new CommClass.procCommands();
+            SetProperChan(ichan.ToString());
+            if (sCmd.IndexOf('?') > -1) receiveBlock.Text = wrCommand.QueryData(0, sCmd + "\n");
+            else
+            {
+                wrCommand.WriteData(0, sCmd + "\n");
+                receiveBlock.Text = "";
+            }
+        }
+
+        private void WriteReadCommands_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == sWriteReadCommands1) SendCmdLine(1, scomboCmdLine1, stxtBlockReceive1);
+            else SendCmdLine(ModuleOf(sender), (ComboBox)this.FindName("comboCmdLine" + ModuleOf(sender)), (TextBlock)this.FindName("txtBlockReceive" + ModuleOf(sender)));
+        }
+
+        private void comboCmdLine_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key != Key.Enter) return;
+            if (sender == scomboCmdLine1) SendCmdLine(1, scomboCmdLine1, stxtBlockReceive1);
+            else SendCmdLine(ModuleOf(sender), (ComboBox)sender, (TextBlock)this.FindName("txtBlockReceive" + ModuleOf(sender)));
+            e.Handled = true;
+        }
+
+        private void OpenTestFile_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+            dlg.DefaultExt = ".txt";
+            dlg.Filter = "Text Files (*.txt)|*.txt|All Files (*.*)|*.*";
+            dlg.Title = "Open";
+
+            if (dlg.ShowDialog() == true)
+            {
+                TextBox testFile = (TextBox)this.FindName("txtTestFile" + ModuleOf(sender));
+                testFile.Text = dlg.FileName;
+                testFile.CaretIndex = testFile.Text.Length;
+                var rect = testFile.GetRectFromCharacterIndex(testFile.CaretIndex);
+                testFile.ScrollToHorizontalOffset(rect.Right);
+            }
+        }
+
+        private void LaunchNotepad_Click(object sender, RoutedEventArgs e)
+        {
+            string sPath = ((TextBox)this.FindName("txtTestFile" + ModuleOf(sender))).Text;
+            if (sPath != "") System.Diagnostics.Process.Start("notepad.exe", "\"" + sPath + "\"");
+        }
+
+        private DispatcherTimer MacroTimer(int ichan)
+        {
+            return new[] { null, loopCommandMacroTimer1, loopCommandMacroTimer2, loopCommandMacroTimer3, loopCommandMacroTimer4 }[ichan];
+        }
+
+        // sends the macro file's commands line by line; the answers of its queries show in the receive box
+        private bool RunMacro(int ichan)
+        {
+            string[] sLines;
+            try
+            {
+                sLines = File.ReadAllLines(((TextBox)this.FindName("txtTestFile" + ichan)).Text.Trim());
+            }
+            catch (Exception ex)
+            {
+                MacroTimer(ichan).Stop();
+                MessageBox.Show(ex.Message, "Reading File Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
+            }
+
+            wrCommand = new CommClass.procCommands();
+            SetProperChan(ichan.ToString());
+            StringBuilder sbAnswers = new StringBuilder();
+            foreach (string sLine in sLines)
+            {
+                string sCmd = sLine.Trim();
+                if (sCmd == "") continue;
+                if (sCmd.IndexOf('?') > -1) sbAnswers.Append(sCmd).Append(" : ").Append(wrCommand.QueryData(0, sCmd + "\n")).Append('\n');
+                else wrCommand.WriteData(0, sCmd + "\n");
+            }
+            ((TextBlock)this.FindName("txtBlockReceive" + ichan)).Text = sbAnswers.ToString();
+            return true;
+        }
+
+        // runs the macro now, then every 5 seconds until the loop is aborted
+        private void RunCommandMacro_Click(object sender, RoutedEventArgs e)
+        {
+            if (RunMacro(ModuleOf(sender))) MacroTimer(ModuleOf(sender)).Start();
+        }
+
+        private void btnAbortLoop_Click(object sender, RoutedEventArgs e)
+        {
+            MacroTimer(ModuleOf(sender)).Stop();
+        }
+
+        private void loopCommandMacroTimer1_Tick(object sender, EventArgs e) { RunMacro(1); }
+        private void loopCommandMacroTimer2_Tick(object sender, EventArgs e) { RunMacro(2); }
+        private void loopCommandMacroTimer3_Tick(object sender, EventArgs e) { RunMacro(3); }
+        private void loopCommandMacroTimer4_Tick(object sender, EventArgs e) { RunMacro(4); }
+        #endregion
+
+        #region menus and tabs
+        private void AboutGui_Click(object sender, RoutedEventArgs e)
+        {
+            var about_win = new AboutGui();
+            about_win.ShowDialog();
+        }
+
+        private void HelpContents_Click(object sender, RoutedEventArgs e)
+        {
+            Process p = new Process();
+            p.StartInfo.FileName = "HelpFiles\\GARMENIX DC Load Gui Help.chm";
+            p.Start();
+        }
+
+        private void SelectHelpFile_Click(object sender, RoutedEventArgs e)
+        {
+            HelpContents_Click(sender, e);
+        }
+
+        private void MainFrameHelp_Click(object sender, RoutedEventArgs e)
+        {
+            HelpContents_Click(sender, e);
+        }
+
+        // every display is refreshed by the measurement tick: a change of tab needs nothing
+        private void MainTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+        }
+        #endregion
     }
 }

@@ -383,5 +383,19 @@ namespace WelsaLix
 
             Win.ShowDialog();
         }
+
+        public void UpdateOPPsettings_Click(object sender, RoutedEventArgs e)
+        {
+            int axis;
+            string module = UpdateModule(sender, out axis);
+            string[] boxes = { "xTxtPstar", "xTxtPstep", "xTxtPstop", "xTxtVoltTh" };
+
+            if (globalVar.iInterfaceBus > 0)
+                SendSettings(module, new[] { "OPP:START", "OPP:STEP", "OPP:STOP", "VTH" }, boxes);
+            else
+                SaveSettings("OppSettings" + module, new[] { "OppStart" + module, "OppStep" + module, "OppStop" + module, "OppVth" + module }, boxes, module);
+
+            this.Close();
+        }
     }
 }

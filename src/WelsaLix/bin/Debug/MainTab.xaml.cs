@@ -26,6 +26,22 @@ namespace WelsaLix
 
     public partial class MainTab : Window
     {
+        // timers (created in LoadModules)
+        private System.Windows.Threading.DispatcherTimer measurementTimer, blinkSimLabel;
+        private System.Windows.Threading.DispatcherTimer loopCommandMacroTimer1, loopCommandMacroTimer2, loopCommandMacroTimer3, loopCommandMacroTimer4;
+        private System.Windows.Threading.DispatcherTimer logToFile1, logToFile2, logToFile3, logToFile4;
+        private System.Windows.Threading.DispatcherTimer logToFile1A, logToFile1B, logToFile2A, logToFile2B, logToFile3A, logToFile3B, logToFile4A, logToFile4B;
+        private System.Windows.Threading.DispatcherTimer blinkingDisplay1, blinkingDisplay2, blinkingDisplay3, blinkingDisplay4;
+        private System.Windows.Threading.DispatcherTimer updateVoltCollectionTimer1, updateVoltCollectionTimer2, updateVoltCollectionTimer3, updateVoltCollectionTimer4;
+        private System.Windows.Threading.DispatcherTimer updateCurrCollectionTimer1, updateCurrCollectionTimer2, updateCurrCollectionTimer3, updateCurrCollectionTimer4;
+        private System.Windows.Threading.DispatcherTimer updatePowerCollectionTimer1, updatePowerCollectionTimer2, updatePowerCollectionTimer3, updatePowerCollectionTimer4;
+
+        // chart data (bound to the plotters in LoadModules) and the traces drawn from it, per module
+        private VoltagePointCollection voltagePointCollection1, voltagePointCollection2, voltagePointCollection3, voltagePointCollection4;
+        private CurrentPointCollection currentPointCollection1, currentPointCollection2, currentPointCollection3, currentPointCollection4;
+        private PowerPointCollection powerPointCollection1, powerPointCollection2, powerPointCollection3, powerPointCollection4;
+        private LineGraph[] voltGraph = new LineGraph[5], currGraph = new LineGraph[5], powerGraph = new LineGraph[5];
+
 
         public void LoadModules()
         {
@@ -1301,11 +1317,11 @@ namespace WelsaLix
                 voltBindingSource.SetXMapping(x => dateAxis1.ConvertToDouble(x.Date));
                 voltBindingSource.SetYMapping(y => y.Voltage);
                 if(tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
+                    voltGraph[1] = oplotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
                 else if(tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
+                    voltGraph[1] = tplotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    Microsoft.Research.DynamicDataDisplay.Plotter2DExtensions.AddLineGraph(plotter1, voltBindingSource, Colors.Cyan, 2, "Voltage");
+                    voltGraph[1] = Microsoft.Research.DynamicDataDisplay.Plotter2DExtensions.AddLineGraph(plotter1, voltBindingSource, Colors.Cyan, 2, "Voltage");
 
                 currentPointCollection1 = new CurrentPointCollection();
                 updateCurrCollectionTimer1 = new System.Windows.Threading.DispatcherTimer();
@@ -1316,11 +1332,11 @@ namespace WelsaLix
                 currBindingSource.SetXMapping(x => dateAxis1.ConvertToDouble(x.Date));
                 currBindingSource.SetYMapping(y => y.Current);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
+                    currGraph[1] = oplotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
+                    currGraph[1] = tplotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
+                    currGraph[1] = plotter1.AddLineGraph(currBindingSource, Colors.Magenta, 2, "Current");
 
                 powerPointCollection1 = new PowerPointCollection();
                 updatePowerCollectionTimer1 = new System.Windows.Threading.DispatcherTimer();
@@ -1331,11 +1347,11 @@ namespace WelsaLix
                 powerBindingSource.SetXMapping(x => dateAxis1.ConvertToDouble(x.Date));
                 powerBindingSource.SetYMapping(y => y.Power);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
+                    powerGraph[1] = oplotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
+                    powerGraph[1] = tplotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
+                    powerGraph[1] = plotter1.AddLineGraph(powerBindingSource, Colors.Yellow, 2, "Power");
              
 
                 //-------------------- Channel 2 ----------------//
@@ -1348,11 +1364,11 @@ namespace WelsaLix
                 voltBindingSource2.SetXMapping(x => dateAxis2.ConvertToDouble(x.Date));
                 voltBindingSource2.SetYMapping(y => y.Voltage);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
+                    voltGraph[2] = oplotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
+                    voltGraph[2] = tplotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
+                    voltGraph[2] = plotter2.AddLineGraph(voltBindingSource2, Colors.Cyan, 2, "Voltage");
 
                 currentPointCollection2 = new CurrentPointCollection();
                 updateCurrCollectionTimer2 = new System.Windows.Threading.DispatcherTimer();
@@ -1363,11 +1379,11 @@ namespace WelsaLix
                 currBindingSource2.SetXMapping(x => dateAxis2.ConvertToDouble(x.Date));
                 currBindingSource2.SetYMapping(y => y.Current);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
+                    currGraph[2] = oplotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
+                    currGraph[2] = tplotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
+                    currGraph[2] = plotter2.AddLineGraph(currBindingSource2, Colors.Magenta, 2, "Current");
 
                 powerPointCollection2 = new PowerPointCollection();
                 updatePowerCollectionTimer2 = new System.Windows.Threading.DispatcherTimer();
@@ -1378,11 +1394,11 @@ namespace WelsaLix
                 powerBindingSource2.SetXMapping(x => dateAxis2.ConvertToDouble(x.Date));
                 powerBindingSource2.SetYMapping(y => y.Power);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
+                    powerGraph[2] = oplotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
+                    powerGraph[2] = tplotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
+                    powerGraph[2] = plotter2.AddLineGraph(powerBindingSource2, Colors.Yellow, 2, "Power");
 
                 //-------------------- Channel 3 -------------//
                 voltagePointCollection3 = new VoltagePointCollection();
@@ -1394,11 +1410,11 @@ namespace WelsaLix
                 voltBindingSource3.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
                 voltBindingSource3.SetYMapping(y => y.Voltage);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
+                    voltGraph[3] = oplotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
+                    voltGraph[3] = tplotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
+                    voltGraph[3] = plotter3.AddLineGraph(voltBindingSource3, Colors.Cyan, 2, "Voltage");
 
                 currentPointCollection3 = new CurrentPointCollection();
                 updateCurrCollectionTimer3 = new System.Windows.Threading.DispatcherTimer();
@@ -1409,11 +1425,11 @@ namespace WelsaLix
                 currBindingSource3.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
                 currBindingSource3.SetYMapping(y => y.Current);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
+                    currGraph[3] = oplotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
+                    currGraph[3] = tplotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
+                    currGraph[3] = plotter3.AddLineGraph(currBindingSource3, Colors.Magenta, 2, "Current");
 
                 powerPointCollection3 = new PowerPointCollection();
                 updatePowerCollectionTimer3 = new System.Windows.Threading.DispatcherTimer();
@@ -1424,11 +1440,11 @@ namespace WelsaLix
                 powerBindingSource3.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
                 powerBindingSource3.SetYMapping(y => y.Power);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
+                    powerGraph[3] = oplotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
+                    powerGraph[3] = tplotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
+                    powerGraph[3] = plotter3.AddLineGraph(powerBindingSource3, Colors.Yellow, 2, "Power");
 
                 //-------------------- Channel 4 -------------//
                 voltagePointCollection4 = new VoltagePointCollection();
@@ -1440,11 +1456,11 @@ namespace WelsaLix
                 voltBindingSource4.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
                 voltBindingSource4.SetYMapping(y => y.Voltage);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
+                    voltGraph[4] = oplotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
+                    voltGraph[4] = tplotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
+                    voltGraph[4] = plotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
 
                 currentPointCollection4 = new CurrentPointCollection();
                 updateCurrCollectionTimer4 = new System.Windows.Threading.DispatcherTimer();
@@ -1455,11 +1471,11 @@ namespace WelsaLix
                 currBindingSource4.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
                 currBindingSource4.SetYMapping(y => y.Current);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
+                    currGraph[4] = oplotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
+                    currGraph[4] = tplotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
+                    currGraph[4] = plotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
 
                 powerPointCollection4 = new PowerPointCollection();
                 updatePowerCollectionTimer4 = new System.Windows.Threading.DispatcherTimer();
@@ -1470,11 +1486,11 @@ namespace WelsaLix
                 powerBindingSource4.SetXMapping(x => dateAxis4.ConvertToDouble(x.Date));
                 powerBindingSource4.SetYMapping(y => y.Power);
                 if (tabMeasData1.Visibility == Visibility.Visible)
-                    oplotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
+                    powerGraph[4] = oplotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
                 else if (tabMeasData2.Visibility == Visibility.Visible)
-                    tplotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
+                    powerGraph[4] = tplotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    plotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
+                    powerGraph[4] = plotter4.AddLineGraph(powerBindingSource4, Colors.Yellow, 2, "Power");
                
                 LoadAllComboChans();
                 LoadAllComboColors();

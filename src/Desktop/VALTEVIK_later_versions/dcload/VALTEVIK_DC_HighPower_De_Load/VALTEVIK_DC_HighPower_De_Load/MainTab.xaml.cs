@@ -607,5 +607,43 @@ namespace WelsaLix
                 }
             }
         }
+
+        // the PRESET value blinks while it is being set
+        private void BlinkTick(int iChan, System.Windows.Threading.DispatcherTimer timer)
+        {
+            bool bAny = globalVar.bBlinkingSet[iChan] || globalVar.bBlinkingSetA[iChan] || globalVar.bBlinkingSetB[iChan];
+            globalVar.bToggleBlinking[iChan] = bAny && !globalVar.bToggleBlinking[iChan];
+            ShowBlink(iChan);
+            if (!bAny) timer.Stop();
+        }
+
+        // paints the blink phase of each channel of a module; a channel that no longer blinks is cleared
+        private void ShowBlink(int iChan)
+        {
+            SetBlink(iChan.ToString(), globalVar.bBlinkingSet[iChan] && globalVar.bToggleBlinking[iChan]);
+            SetBlink(iChan + "A", globalVar.bBlinkingSetA[iChan] && globalVar.bToggleBlinking[iChan]);
+            SetBlink(iChan + "B", globalVar.bBlinkingSetB[iChan] && globalVar.bToggleBlinking[iChan]);
+        }
+
+        private void SetBlink(string sChan, bool bOn)
+        {
+            foreach (string sTab in new[] { "", "S" })
+            {
+                TextBox tBox = PanelControl<TextBox>(sTab + "txtPower", sChan);
+                if (bOn) tBox.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffff00"));
+                else tBox.ClearValue(Control.BackgroundProperty);
+            }
+        }
+
+        private void blinkingDisplay1_Tick(object sender, EventArgs e) { BlinkTick(1, blinkingDisplay1); }
+        private void blinkingDisplay2_Tick(object sender, EventArgs e) { BlinkTick(2, blinkingDisplay2); }
+        private void blinkingDisplay3_Tick(object sender, EventArgs e) { BlinkTick(3, blinkingDisplay3); }
+        private void blinkingDisplay4_Tick(object sender, EventArgs e) { BlinkTick(4, blinkingDisplay4); }
+
+        // the "Simulation Mode" label blinks
+        private void blinkSimLabel_Tick(object sender, EventArgs e)
+        {
+            txtInterface.Visibility = (txtInterface.Visibility == Visibility.Visible) ? Visibility.Hidden : Visibility.Visible;
+        }
     }
 }
