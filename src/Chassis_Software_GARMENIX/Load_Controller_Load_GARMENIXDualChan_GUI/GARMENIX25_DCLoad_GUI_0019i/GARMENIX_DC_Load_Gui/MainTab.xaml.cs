@@ -1,7 +1,12 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Windows.Shapes;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
@@ -174,6 +179,9 @@ namespace WelsaLix {
         internal RadioButton rBtnState6, rBtnState7, rBtnState8, rBtnState9, rBtnState10;
 
         public void InitializeComponent() {
+            NameScope.SetNameScope(this, new NameScope());
+            Resources["styleTabItemRight"] = new Style(typeof(TabItem));
+            Title = "GARMENIX DC Load Gui"; Width = 1620; Height = 900; WindowStartupLocation = WindowStartupLocation.CenterScreen;
             this.MouseLeftButtonDown += Window_MouseLeftButtonDown;
 
             BuildMainFrame();
@@ -185,6 +193,52 @@ namespace WelsaLix {
             BuildPowerSupplyTab();
             BuildModuleTabs();
             BuildBottomPane();
+
+            DockPanel root = new DockPanel();
+            DockPanel.SetDock(BottomPane, Dock.Bottom);
+            root.Children.Add(BottomPane); root.Children.Add(MainTabControl);
+            Content = root;
+            NameControls();
+        }
+
+        // every control field gets its field name, is registered, and gets its first text and visibility
+        void NameControls() {
+            foreach (FieldInfo field in typeof(MainTab).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
+                FrameworkElement element = field.GetValue(this) as FrameworkElement;
+                if (element == null || field.Name.StartsWith("<")) continue;
+                element.Name = field.Name; RegisterName(field.Name, element);
+                ContentControl control = element as ContentControl;
+                if (control != null && control.Content == null) control.Content = DefaultText(field.Name);
+                Ellipse led = element as Ellipse;
+                if (led != null) { led.Width = 12; led.Height = 12; led.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c3c3c3")); }
+                if (element is TextBox) element.MinWidth = 70;
+                if (Regex.IsMatch(field.Name, "^(S?grdDisplay|grdModule|PsgrdModule|PsModule|S?vBoxDIM|[ot]?chartDisplay|[ot]?dataLogGrid|tabModule|wTabChassis|tabMeasData)")) element.Visibility = Visibility.Collapsed;
+                if (field.Name.Contains("lblREM")) element.Visibility = Visibility.Hidden;
+            }
+        }
+
+        static readonly Dictionary<string, string> ControlTexts = new Dictionary<string, string> {
+            { "MODE", "MODE" }, { "Preset", "PRESET" }, { "SStop", "START/STOP" }, { "LOAD", "LOAD" }, { "Limit", "LIMIT" },
+            { "Short", "SHORT" }, { "DYN", "DYN" }, { "DYNsetting", "DYN SET" }, { "OPP", "OPP" }, { "Range", "RANGE" },
+            { "LEVEL", "LEVEL" }, { "OCP", "OCP" }, { "Config", "CONFIG" }, { "Increment", "\u25B2" }, { "Incremecnt", "\u25B2" },
+            { "Decrement", "\u25BC" }, { "DIM", "DIM" }, { "DIMSETTING", "DIM SET" }, { "FileOpen", "..." }, { "OpenTestFile", "OPEN FILE" },
+            { "CmdMacro", "RUN MACRO" }, { "StopLoop", "STOP LOOP" }, { "WriteReadCommands", "SEND" }, { "sWriteReadCommands", "SEND" },
+            { "VoltSet", "SET V" }, { "VoltSetD", "SET V" }, { "CurrSet", "SET A" }, { "CurrSetD", "SET A" },
+            { "BankInc", "+" }, { "BankDec", "-" }, { "StateInc", "+" }, { "StateDec", "-" }, { "LaunchAutoSeq", "AUTO SEQ" },
+            { "System", "SYSTEM" }, { "AllLOAD", "ALL LOAD" }, { "LOCAL", "LOCAL" }, { "INIT", "INIT" }, { "lblBank", "Bank" }, { "lblState", "State" }
+        };
+
+        static string DefaultText(string name) {
+            string text;
+            if (ControlTexts.TryGetValue(Regex.Replace(Regex.Replace(name, "^(S|w|I|o|t|pS|s)?btn", ""), "[0-9]+[AB]?$", ""), out text)) return text;
+            if (name.Contains("lblModel")) return name.StartsWith("PslblModel") ? "Module " + name[name.Length - 1] : null;
+            if (name.Contains("lblMode")) return "CC";
+            if (name.Contains("lblPower")) return "W";
+            if (name.Contains("lblREM")) return "REM";
+            if (name.StartsWith("rBtnState")) return name.Substring(9);
+            if (name.Contains("rBtnChan")) return name.Substring(name.Length - 2, 1);
+            if (name.Contains("chkLogDataFile")) return "Log to file";
+            return null;
         }
 
         #region element factories
@@ -275,6 +329,103 @@ namespace WelsaLix {
         }
         #endregion element factories
 
+        #region layout helpers
+        static StackPanel Row(params UIElement[] items) {
+            StackPanel panel = new StackPanel(); panel.Orientation = Orientation.Horizontal;
+            Fill(panel, items); return panel;
+        }
+
+        static StackPanel Column(params UIElement[] items) {
+            StackPanel panel = new StackPanel();
+            Fill(panel, items); return panel;
+        }
+
+        static WrapPanel Wrap(params UIElement[] items) {
+            WrapPanel panel = new WrapPanel();
+            Fill(panel, items); return panel;
+        }
+
+        static void Fill(Panel panel, params UIElement[] items) {
+            foreach (UIElement item in items) panel.Children.Add(item);
+        }
+
+        static void Place(Grid parent, UIElement item, int row, int column) {
+            Grid.SetRow(item, row); Grid.SetColumn(item, column); parent.Children.Add(item);
+        }
+
+        // rows *, Auto, *, Auto ...: a chart above its log grids
+        static void AddChartRows(Grid grid, int count) {
+            for (int i = 0; i < count; i++) grid.RowDefinitions.Add(new RowDefinition { Height = i % 2 == 0 ? new GridLength(1, GridUnitType.Star) : GridLength.Auto });
+        }
+
+        // a Help menu above the tab's content
+        static DockPanel HelpDock(MenuItem helpContents, MenuItem help, string helpText, MenuItem aboutGui, UIElement content) {
+            helpContents.Header = "Help Contents"; help.Header = helpText; aboutGui.Header = "About";
+            MenuItem helpMenu = new MenuItem(); helpMenu.Header = "Help";
+            helpMenu.Items.Add(helpContents); helpMenu.Items.Add(help); helpMenu.Items.Add(aboutGui);
+            Menu menu = new Menu(); menu.Items.Add(helpMenu);
+            DockPanel dock = new DockPanel(); DockPanel.SetDock(menu, Dock.Top);
+            dock.Children.Add(menu); dock.Children.Add(content);
+            return dock;
+        }
+
+        T Field<T>(string name) where T : class {
+            return typeof(MainTab).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this) as T;
+        }
+
+        UIElement E(string name) { return Field<UIElement>(name); }
+
+        // read-outs of a module: p = "" main frame, "S" module tab, "Ps" power supply tab
+        void LayoutDisplay(string p, int n) {
+            UniformGrid displayS = Field<UniformGrid>(p + "grdDisplayS" + n), displayD = Field<UniformGrid>(p + "grdDisplayD" + n);
+            displayS.Columns = 1; displayD.Columns = 2;
+            Fill(displayS, E(p + "lblModelS" + n), E(p + "txtVoltS" + n), E(p + "txtCurrS" + n), Row(E(p + "txtPowerS" + n), E(p + "lblPowerS" + n)));
+            Fill(displayD, E(p + "lblModelD" + n), new Label(), E(p + "txtVoltD" + n + "A"), E(p + "txtVoltD" + n + "B"), E(p + "txtCurrD" + n + "A"), E(p + "txtCurrD" + n + "B"),
+                 Row(E(p + "txtPowerD" + n + "A"), E(p + "lblPowerD" + n + "A")), Row(E(p + "txtPowerD" + n + "B"), E(p + "lblPowerD" + n + "B")));
+            if (p == "Ps") return;
+            displayS.Children.Add(Row(E(p + "lblModeS" + n), E(p + "lblREMs" + n)));
+            Fill(displayD, Row(E(p + "lblModeD" + n + "A"), E(p + "lblREMd" + n + "A")), Row(E(p + "lblModeD" + n + "B"), E(p + "lblREMd" + n + "B")));
+        }
+
+        // a load module's panel: p = "" main frame, "S" module tab
+        void LayoutModule(string p, int n) {
+            LayoutDisplay(p, n);
+            TextBlock dualMeas = Field<TextBlock>(p + "txtBlkDualMeas" + n); dualMeas.Text = "DUAL MEAS";
+            Field<Button>(p + "btnSetDualMeas" + n).Content = dualMeas;
+            Field<Viewbox>(p + "vBoxDIM" + n).Child = E(p + "btnDIM" + n); Field<Viewbox>(p + "vBoxDIMSETTING" + n).Child = E(p + "btnDIMSETTING" + n);
+            Grid module = Field<Grid>(p + "grdModule" + n); module.Width = 400;
+            module.Children.Add(Column(E(p + "grdDisplayS" + n), E(p + "grdDisplayD" + n),
+                Wrap(E(p + "btnMODE" + n), E(p + "btnPreset" + n), E(p + "btnSStop" + n), E(p + "btnLOAD" + n), E(p + "btnLimit" + n), E(p + "btnShort" + n),
+                     Row(E(p + "btnDYN" + n), E(p + "ledDYN" + n)), E(p + "btnDYNsetting" + n), E(p + "btnOPP" + n), Row(E(p + "btnRange" + n), E(p + "ledRng" + n)),
+                     Row(E(p + "btnLEVEL" + n), E(p + "ledLVL" + n)), E(p + "btnOCP" + n), E(p + "btnConfig" + n), E(p + "btnSetDualMeas" + n),
+                     E(p + "rBtnChanA" + n), E(p + "rBtnChanB" + n), E(p + "btnIncrement" + n), E(p + "btnDecrement" + n), E(p + "vBoxDIM" + n), E(p + "vBoxDIMSETTING" + n))));
+        }
+
+        // a chart and its log grids (p = "", "o", "t") as direct children of the tab's grid
+        void LayoutChart(string p, int n, Grid parent, int row, int column) {
+            Grid chart = Field<Grid>(p + "chartDisplay" + n);
+            chart.Children.Add(E(p + "plotter" + n));
+            Place(parent, chart, row, column);
+            foreach (string key in new[] { n.ToString(), n + "A", n + "B" }) {
+                Grid log = Field<Grid>(p + "dataLogGrid" + (key.Length == 1 ? "S" : "D") + key);
+                StackPanel line = Row(E(p + "chkLogDataFile" + key), E(p + "txtInterval" + key), E(p + "comboChartColor" + key), E(p + "txtPathFileName" + key), E(p + "btnFileOpen" + key));
+                if (key.Length == 2) line.Children.Add(E(p + "comboToggleChan" + key));
+                log.Children.Add(line);
+                Place(parent, log, row + 1, column);
+            }
+        }
+
+        void LayoutModuleTab(int n, TabItem tab, MenuItem helpContents, MenuItem aboutGui, Button notepad) {
+            LayoutModule("S", n);
+            notepad.Name = "notepad" + n; notepad.Content = "EDIT";
+            Field<ComboBox>("comboCmdLine" + n).IsEditable = true;
+            Field<Grid>("interActive" + n).Children.Add(Column(Row(E("txtTestFile" + n), E("btnOpenTestFile" + n), notepad), Row(E("btnCmdMacro" + n), E("btnStopLoop" + n)),
+                Row(E("comboCmdLine" + n), E("WriteReadCommands" + n)), E("txtBlockReceive" + n)));
+            tab.Content = HelpDock(helpContents, Field<MenuItem>("moduleHelp" + n), "Module Help", aboutGui, Row(E("SgrdModule" + n), E("interActive" + n)));
+            MainTabControl.Items.Add(tab);
+        }
+        #endregion layout helpers
+
         void BuildMainFrame() {
             MainTabControl = new TabControl();
             MainTabControl.SelectionChanged += MainTabControl_SelectionChanged;
@@ -282,6 +433,9 @@ namespace WelsaLix {
             MenuItem helpContents = NewMenuItem(HelpContents_Click);
             MenuItem mainFrameHelp = NewMenuItem(MainFrameHelp_Click);
             MenuItem aboutGui = NewMenuItem(AboutGui_Click);
+            tabMainFrame.Header = "Main Frame";
+            MainTabControl.Items.Add(tabMainFrame);
+            tabMainFrame.Content = HelpDock(helpContents, mainFrameHelp, "Main Frame Help", aboutGui, Row());
         }
 
         void BuildLoadModules() {
@@ -384,6 +538,9 @@ namespace WelsaLix {
             vBoxDIMSETTING4 = new Viewbox(); btnDIMSETTING4 = NewButton(btnDIMsettings_Click);
             rBtnChanB4 = NewRadioButton(SelectChan_Click);
             btnDecrement4 = NewButton(btnDecrement_Click, btnIncDec_MouseRightButtonDown);
+
+            for (int n = 1; n < 5; n++) LayoutModule("", n);
+            Fill((Panel)((DockPanel)tabMainFrame.Content).Children[1], grdModule1, grdModule2, grdModule3, grdModule4);
         }
 
         void BuildChassisTab() {
@@ -409,6 +566,14 @@ namespace WelsaLix {
             scomboCmdLine1 = NewCmdLineComboBox();
             sWriteReadCommands1 = NewButton(WriteReadCommands_Click);
             stxtBlockReceive1 = new TextBlock();
+
+            scomboCmdLine1.IsEditable = true;
+            gridChassis1.Children.Add(Column(chassisModel1, Row(wtxtVoltS1, wtxtCurrS1, wtxtPowerS1, wlblModeS1, wlblREMs1),
+                Wrap(wbtnMODE1, wbtnPreset1, wbtnSStop1, wbtnLOAD1, wbtnLimit1, wbtnShort1, Row(wbtnDYN1, wledDYN1), IbtnDYNsetting1, wbtnOPP1,
+                     Row(wbtnRange1, wledRng1), Row(wbtnLEVEL1, wledLVL1), wbtnOCP1, wbtnConfig1, wbtnIncremecnt1, wbtnDecrement1),
+                Row(scomboCmdLine1, sWriteReadCommands1), stxtBlockReceive1, lblautoSeqResult));
+            wTabChassis1.Content = HelpDock(helpContents, chassisHelp1, "Module Help", aboutGui, gridChassis1);
+            MainTabControl.Items.Add(wTabChassis1);
         }
 
         void BuildChartTabO() {
@@ -461,6 +626,11 @@ namespace WelsaLix {
             odataLogGridD4B = new Grid(); ochkLogDataFile4B = NewLogCheckBox(); otxtInterval4B = NewCurrSetTextBox();
             ocomboChartColor4B = NewChartColorComboBox(); otxtPathFileName4B = NewCurrSetTextBox(); obtnFileOpen4B = NewFileOpenButton();
             ocomboToggleChan4B = NewToggleChanComboBox();
+
+            Grid chartGrid = new Grid(); AddChartRows(chartGrid, 2);
+            for (int n = 1; n < 5; n++) LayoutChart("o", n, chartGrid, 0, 0);
+            tabMeasData1.Header = "Measurement"; tabMeasData1.Content = chartGrid;
+            MainTabControl.Items.Add(tabMeasData1);
         }
 
         void BuildChartTabT() {
@@ -513,6 +683,11 @@ namespace WelsaLix {
             tdataLogGridD4B = new Grid(); tchkLogDataFile4B = NewLogCheckBox(); ttxtInterval4B = NewCurrSetTextBox();
             tcomboChartColor4B = NewChartColorComboBox(); ttxtPathFileName4B = NewCurrSetTextBox(); tbtnFileOpen4B = NewFileOpenButton();
             tcomboToggleChan4B = NewToggleChanComboBox();
+
+            Grid chartGrid = new Grid(); AddChartRows(chartGrid, 4);
+            for (int n = 1; n < 5; n++) LayoutChart("t", n, chartGrid, n == 1 ? 0 : 2, 0);
+            tabMeasData2.Header = "Measurement"; tabMeasData2.Content = chartGrid;
+            MainTabControl.Items.Add(tabMeasData2);
         }
 
         void BuildMeasurementTab() {
@@ -567,6 +742,14 @@ namespace WelsaLix {
             dataLogGridD4B = new Grid(); chkLogDataFile4B = NewLogCheckBox(); txtInterval4B = NewCurrSetTextBox();
             comboChartColor4B = NewChartColorComboBox(); txtPathFileName4B = NewCurrSetTextBox(); btnFileOpen4B = NewFileOpenButton();
             comboToggleChan4B = NewToggleChanComboBox();
+
+            AddChartRows(measMainGrid, 4); AddChartRows(measSecGrid, 4);
+            measMainGrid.ColumnDefinitions.Add(new ColumnDefinition()); measMainGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            LayoutChart("", 1, measMainGrid, 0, 0); LayoutChart("", 3, measMainGrid, 2, 0);
+            LayoutChart("", 2, measSecGrid, 0, 0); LayoutChart("", 4, measSecGrid, 2, 0);
+            Grid.SetRowSpan(measSecGrid, 4); Place(measMainGrid, measSecGrid, 0, 1);
+            tabMeasData4.Header = "Measurement"; tabMeasData4.Content = measMainGrid;
+            MainTabControl.Items.Add(tabMeasData4);
         }
 
         void BuildPowerSupplyTab() {
@@ -639,6 +822,17 @@ namespace WelsaLix {
             PsModuleD4B = new Grid();
             pStxtVoltD4B = NewVoltSetTextBox(); pSbtnVoltSetD4B = NewButton(pSbtnVoltSet_Click);
             pStxtCurrD4B = NewCurrSetTextBox(); pSbtnCurrSetD4B = NewButton(pSbtnCurrSet_Click);
+
+            for (int n = 1; n < 5; n++) {
+                LayoutDisplay("Ps", n);
+                Grid supplyS = Field<Grid>("PsModuleS" + n), supplyA = Field<Grid>("PsModuleD" + n + "A"), supplyB = Field<Grid>("PsModuleD" + n + "B");
+                supplyS.Children.Add(Row(E("pStxtVoltS" + n), E("pSbtnVoltSet" + n), E("pStxtCurrS" + n), E("pSbtnCurrSet" + n)));
+                supplyA.Children.Add(Row(E("pStxtVoltD" + n + "A"), E("pSbtnVoltSetD" + n + "A"), E("pStxtCurrD" + n + "A"), E("pSbtnCurrSetD" + n + "A")));
+                supplyB.Children.Add(Row(E("pStxtVoltD" + n + "B"), E("pSbtnVoltSetD" + n + "B"), E("pStxtCurrD" + n + "B"), E("pSbtnCurrSetD" + n + "B")));
+                Field<Grid>("PsgrdModule" + n).Children.Add(Column(E("PsgrdDisplayS" + n), E("PsgrdDisplayD" + n), supplyS, supplyA, supplyB));
+            }
+            dcPowerSupply.Header = "Power Supply"; dcPowerSupply.Content = Row(PsgrdModule1, PsgrdModule2, PsgrdModule3, PsgrdModule4);
+            MainTabControl.Items.Add(dcPowerSupply);
         }
 
         void BuildModuleTabs() {
@@ -679,6 +873,7 @@ namespace WelsaLix {
             comboCmdLine1 = NewCmdLineComboBox();
             WriteReadCommands1 = NewButton(WriteReadCommands_Click);
             txtBlockReceive1 = new TextBlock();
+            LayoutModuleTab(1, tabModule1, helpContents1, aboutGui1, notepad1);
 
             // module tab 2
             tabModule2 = new TabItem();
@@ -717,6 +912,7 @@ namespace WelsaLix {
             comboCmdLine2 = NewCmdLineComboBox();
             WriteReadCommands2 = NewButton(WriteReadCommands_Click);
             txtBlockReceive2 = new TextBlock();
+            LayoutModuleTab(2, tabModule2, helpContents2, aboutGui2, notepad2);
 
             // module tab 3
             tabModule3 = new TabItem();
@@ -755,6 +951,7 @@ namespace WelsaLix {
             comboCmdLine3 = NewCmdLineComboBox();
             WriteReadCommands3 = NewButton(WriteReadCommands_Click);
             txtBlockReceive3 = new TextBlock();
+            LayoutModuleTab(3, tabModule3, helpContents3, aboutGui3, notepad3);
 
             // module tab 4
             tabModule4 = new TabItem();
@@ -793,6 +990,7 @@ namespace WelsaLix {
             comboCmdLine4 = NewCmdLineComboBox();
             WriteReadCommands4 = NewButton(WriteReadCommands_Click);
             txtBlockReceive4 = new TextBlock();
+            LayoutModuleTab(4, tabModule4, helpContents4, aboutGui4, notepad4);
         }
 
         void BuildBottomPane() {
@@ -815,6 +1013,16 @@ namespace WelsaLix {
             Button storeBankState = NewButton(btnStoreBankState_Click);
             btnAllLOAD = NewButton(btnAllLOAD_Click);
             INIT = NewButton(INIT_Click);
+
+            storeBankState.Content = "STORE";
+            Button closeWindow = NewButton(btn_closeWindow_Click); closeWindow.Content = "CLOSE";
+            closeWindow.PreviewKeyDown += btn_closeWindow_PreviewKeyDown;
+            txtInterface.IsReadOnly = true; txtInterface.Background = Brushes.Transparent;
+            BottomPane.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#2f2f6d"));
+            TextElement.SetForeground(BottomPane, Brushes.White);
+            BottomPane.Children.Add(Wrap(txtInterface, lblBank, txtBank, btnBankInc, btnBankDec, lblState, txtState, btnStateInc, btnStateDec,
+                rBtnState1, rBtnState2, rBtnState3, rBtnState4, rBtnState5, rBtnState6, rBtnState7, rBtnState8, rBtnState9, rBtnState10,
+                storeBankState, btnLaunchAutoSeq, btnSystem, LOCAL, btnAllLOAD, INIT, closeWindow));
         }
     }
 }
