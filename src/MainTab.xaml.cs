@@ -299,17 +299,17 @@ namespace WelsaLix
       {
         if (globalVar.iChannelSelected[tSelectedShunt] == 1)
         {
-          if (mode == "CC") iResult = globalVar.dCCresolutionA[tSelectedShunt];
-          else if (mode == "CR") iResult = globalVar.dCRresolutionA[tSelectedShunt];
-          else if (mode == "CV") iResult = globalVar.dCVresolutionA[tSelectedShunt];
-          else if (mode == "CP") iResult = globalVar.dCPresolutionA[tSelectedShunt];
+          if (mode == "CC") iResult = globalVar.dCCresolution[tSelectedShunt];
+          else if (mode == "CR") iResult = globalVar.dCRresolution[tSelectedShunt];
+          else if (mode == "CV") iResult = globalVar.dCVresolution[tSelectedShunt];
+          else if (mode == "CP") iResult = globalVar.dCPresolution[tSelectedShunt];
         }
         else
         {
-          if (mode == "CC") iResult = globalVar.dCCresolutionB[tSelectedShunt];
-          else if (mode == "CR") iResult = globalVar.dCRresolutionB[tSelectedShunt];
-          else if (mode == "CV") iResult = globalVar.dCVresolutionB[tSelectedShunt];
-          else if (mode == "CP") iResult = globalVar.dCPresolutionB[tSelectedShunt];
+          if (mode == "CC") iResult = globalVar.dCCresolution[tSelectedShunt];
+          else if (mode == "CR") iResult = globalVar.dCRresolution[tSelectedShunt];
+          else if (mode == "CV") iResult = globalVar.dCVresolution[tSelectedShunt];
+          else if (mode == "CP") iResult = globalVar.dCPresolution[tSelectedShunt];
         }
       }
       return iResult;

@@ -1056,7 +1056,7 @@ namespace WelsaLix
                     string skeyD = "ModuleDynSettings" + i + "A";
                     string skeyN = "ModuleDynTimeHi" + i + "A";
                     globalVar.dDYNtimeHighOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"));
-                    string skeyF = "ModuleDynTimeLo" + i;
+                    string skeyF = "ModuleDynTimeLo" + i + "A";
                     globalVar.dDYNtimeLowOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"));
                 }
                 for (int i = 1; i < 5; i++)
@@ -1064,7 +1064,7 @@ namespace WelsaLix
                     string skeyD = "ModuleDynSettings" + i + "B";
                     string skeyN = "ModuleDynTimeHi" + i + "B";
                     globalVar.dDYNtimeHighOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"));
-                    string skeyF = "ModuleDynTimeLo" + i;
+                    string skeyF = "ModuleDynTimeLo" + i + "B";
                     globalVar.dDYNtimeLowOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"));
                 }
 

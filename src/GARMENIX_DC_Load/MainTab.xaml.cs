@@ -278,9 +278,9 @@ namespace WelsaLix
                              else
                              {
                                  if (globalVar.iChannelSelected[slot] == 1)
-                                     globalVar.sModeA[slot] = "2";
+                                     globalVar.sModeA[slot] = "3";
                                  else
-                                     globalVar.sModeB[slot] = "2";
+                                     globalVar.sModeB[slot] = "3";
                              }
                          }
                      }

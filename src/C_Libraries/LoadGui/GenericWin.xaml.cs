@@ -105,7 +105,7 @@ namespace WelsaLix
                         globalVar.dNGLimitPowerLowB[channel] = double.Parse(sLimitPowerLow);
 
                         sLimitNg = wrCommand.QueryData(0, "NG?\n");
-                        globalVar.iNGLimitState[channel] = int.Parse(sLimitNg);
+                        globalVar.iNGLimitStateB[channel] = int.Parse(sLimitNg);
                     }
                 }
             }

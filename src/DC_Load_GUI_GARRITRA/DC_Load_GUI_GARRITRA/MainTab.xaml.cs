@@ -232,7 +232,7 @@ namespace WelsaLix
                                                 dmCmd.QueryNumberFormat(measCurrent.ToString(), out strFormat);
                                                 globalVar.sSimMeasCurr[iChanNumber] = measCurrent.ToString(strFormat);
 
-                                                measPower = setVoltage * measCurrent * double.Parse(globalVar.sSimMeasCurr[iChanNumber]);
+                                                measPower = setVoltage * measCurrent;
                                             }
                                             else measPower = setVoltage * measCurrent;
 
@@ -255,7 +255,7 @@ namespace WelsaLix
                                                  dmCmd.QueryNumberFormat(measCurrent.ToString(), out strFormat);
                                                  globalVar.sSimMeasCurr[iChanNumber] = measCurrent.ToString(strFormat);
 
-                                                 measPower = setVoltage * measCurrent * double.Parse(globalVar.sSimMeasCurr[iChanNumber]);
+                                                 measPower = setVoltage * measCurrent;
                                              }
                                              else measPower = setVoltage * measCurrent;
 
@@ -652,7 +652,7 @@ namespace WelsaLix
                                                 dmCmd.QueryNumberFormat(measCurrentA.ToString(), out strFormat);
                                                 globalVar.sSimMeasCurrA[iChanNumber] = measCurrentA.ToString(strFormat);
 
-                                                measPowerA = setVoltageA * measCurrentA * double.Parse(globalVar.sSimMeasCurrA[iChanNumber]);
+                                                measPowerA = setVoltageA * measCurrentA;
                                             }
                                             else measPowerA = setVoltageA * measCurrentA;
 
@@ -675,7 +675,7 @@ namespace WelsaLix
                                                 dmCmd.QueryNumberFormat(measCurrentA.ToString(), out strFormat);
                                                 globalVar.sSimMeasCurrA[iChanNumber] = measCurrentA.ToString(strFormat);
 
-                                                measPowerA = setVoltageA * measCurrentA * double.Parse(globalVar.sSimMeasCurrA[iChanNumber]);
+                                                measPowerA = setVoltageA * measCurrentA;
                                             }
                                             else measPowerA = setVoltageA * measCurrentA;
 
@@ -716,7 +716,7 @@ namespace WelsaLix
                                     {
                                         if (globalVar.bLVLIsButtonPressedA[iChanNumber])
                                         {
-                                            if (double.Parse(globalVar.sSimCVSetVoltHrA[iChanNumber]) > double.Parse(globalVar.sSimSetPsVolt[iChanNumber]))
+                                            if (double.Parse(globalVar.sSimCVSetVoltHrA[iChanNumber]) > double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]))
                                             {
                                                 setVoltageA = globalVar.dSimPolarityA[iChanNumber] * double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]) + double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]) * rnd.Next(1, 5) / 1000.0;
                                                 dmCmd.QueryNumberFormat(setVoltageA.ToString(), out strFormat);
@@ -747,7 +747,7 @@ namespace WelsaLix
                                         }
                                         else
                                         {
-                                            if (double.Parse(globalVar.sSimCVSetVoltLrA[iChanNumber]) > double.Parse(globalVar.sSimSetPsVolt[iChanNumber]))
+                                            if (double.Parse(globalVar.sSimCVSetVoltLrA[iChanNumber]) > double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]))
                                             {
                                                 setVoltageA = globalVar.dSimPolarityA[iChanNumber] * double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]) + double.Parse(globalVar.sSimSetPsVoltA[iChanNumber]) * rnd.Next(1, 5) / 1000.0;
                                                 dmCmd.QueryNumberFormat(setVoltageA.ToString(), out strFormat);
@@ -1075,7 +1075,7 @@ namespace WelsaLix
                                                 dmCmd.QueryNumberFormat(measCurrentB.ToString(), out strFormat);
                                                 globalVar.sSimMeasCurrB[iChanNumber] = measCurrentB.ToString(strFormat);
 
-                                                measPowerB = setVoltageB * measCurrentB * double.Parse(globalVar.sSimMeasCurrB[iChanNumber]);
+                                                measPowerB = setVoltageB * measCurrentB;
                                             }
                                             else measPowerB = setVoltageB * measCurrentB;
 
@@ -1098,7 +1098,7 @@ namespace WelsaLix
                                                 dmCmd.QueryNumberFormat(measCurrentB.ToString(), out strFormat);
                                                 globalVar.sSimMeasCurrB[iChanNumber] = measCurrentB.ToString(strFormat);
 
-                                                measPowerB = setVoltageB * measCurrentB * double.Parse(globalVar.sSimMeasCurrB[iChanNumber]);
+                                                measPowerB = setVoltageB * measCurrentB;
                                             }
                                             else measPowerB = setVoltageB * measCurrentB;
 

@@ -219,7 +219,7 @@ namespace WelsaLix
             boxVD.Width = 100;
             boxVD.Height = 30;
             boxVD.TextWrapping = TextWrapping.NoWrap;
-            dmCmd.QueryNumberFormat(ZeroVO, out strVO);
+            dmCmd.QueryNumberFormat(ZeroVD, out strVO);
             boxVD.Text = double.Parse(ZeroVD).ToString(strVO);
             boxVD.FontFamily = new FontFamily("Arial");
             boxVD.FontSize = 20;

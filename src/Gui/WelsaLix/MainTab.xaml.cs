@@ -226,8 +226,8 @@ namespace WelsaLix
                             if (globalVar.iDisplayModule[slot] == 1) globalVar.sMode[slot] = "3";
                             else
                             {
-                                if (globalVar.iChannelSelected[slot] == 1) globalVar.sModeA[slot] = "2";
-                                else globalVar.sModeB[slot] = "2";
+                                if (globalVar.iChannelSelected[slot] == 1) globalVar.sModeA[slot] = "3";
+                                else globalVar.sModeB[slot] = "3";
                             }
                         }
                     }

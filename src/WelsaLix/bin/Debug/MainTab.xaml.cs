@@ -1453,7 +1453,7 @@ namespace WelsaLix
                 updateVoltCollectionTimer4.Tick += new EventHandler(updateVoltCollectionTimer4_Tick);
 
                 EnumerableDataSource<VoltagePoint> voltBindingSource4 = new EnumerableDataSource<VoltagePoint>(voltagePointCollection4);
-                voltBindingSource4.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
+                voltBindingSource4.SetXMapping(x => dateAxis4.ConvertToDouble(x.Date));
                 voltBindingSource4.SetYMapping(y => y.Voltage);
                 if (tabMeasData1.Visibility == Visibility.Visible)
                     voltGraph[4] = oplotter4.AddLineGraph(voltBindingSource4, Colors.Cyan, 2, "Voltage");
@@ -1468,7 +1468,7 @@ namespace WelsaLix
                 updateCurrCollectionTimer4.Tick += new EventHandler(updateCurrCollectionTimer4_Tick);
 
                 EnumerableDataSource<CurrentPoint> currBindingSource4 = new EnumerableDataSource<CurrentPoint>(currentPointCollection4);
-                currBindingSource4.SetXMapping(x => dateAxis3.ConvertToDouble(x.Date));
+                currBindingSource4.SetXMapping(x => dateAxis4.ConvertToDouble(x.Date));
                 currBindingSource4.SetYMapping(y => y.Current);
                 if (tabMeasData1.Visibility == Visibility.Visible)
                     currGraph[4] = oplotter4.AddLineGraph(currBindingSource4, Colors.Magenta, 2, "Current");
