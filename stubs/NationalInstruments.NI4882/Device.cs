@@ -1,6 +1,6 @@
 // Stand-in for NationalInstruments.NI4882.Device (NI-488.2, not served by any package registry).
 // It replaces a GPIB board: the GPIB traffic is carried over TCP to the DC load stand-in on 127.0.0.1,
-// at the port named by the environment variable WELSALIX_GPIB_PORT (default 5026).
+// at the port named by the environment variable WELSALIX_GPIB_PORT (default 5025, the DC load stand-in).
 // Only the members that CommClass.procCommands calls are here.
 using System;
 using System.IO;
@@ -11,7 +11,7 @@ namespace NationalInstruments.NI4882
 {
     public class Device : IDisposable
     {
-        public const int DefaultPort = 5026;
+        public const int DefaultPort = 5025;
 
         private readonly TcpClient client;
         private readonly StreamReader reader;
