@@ -203,7 +203,7 @@ namespace WelsaLix {
 
         // every control field gets its field name, is registered, and gets its first text and visibility
         void NameControls() {
-            foreach (FieldInfo field in typeof(MainTab).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
+            foreach (FieldInfo field in typeof(MainTab).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                 FrameworkElement element = field.GetValue(this) as FrameworkElement;
                 if (element == null || field.Name.StartsWith("<")) continue;
                 element.Name = field.Name; RegisterName(field.Name, element);
