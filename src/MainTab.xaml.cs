@@ -848,7 +848,7 @@ namespace WelsaLix
     private void RefreshPresetDisplay(int iChan)
     {
       string tChan = SelectedChannel(iChan);
-      if (!SelectedArray(iChan, globalVar.bPsValueIsBeingSet, globalVar.bPsValueIsBeingSetA, globalVar.bPsValueIsBeingSetB)[iChan]) return;
+      if (!PresetEditFlags(tChan)[iChan]) return;
       string tMode = PanelControl<Label>("lblMode", tChan).Content.ToString();
       PanelControl<Label>("lblPower", tChan).Content = dmCmd.GetModeUnit(tMode);
       PanelControl<TextBox>("txtPower", tChan).Text = bmCmd.GetCurrentState(tChan, tMode);

@@ -210,7 +210,7 @@ namespace WelsaLix {
                 ContentControl control = element as ContentControl;
                 if (control != null && control.Content == null) control.Content = DefaultText(field.Name);
                 Ellipse led = element as Ellipse;
-                if (led != null) { led.Width = 12; led.Height = 12; led.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c3c3c3")); }
+                if (led != null) { led.Width = 12; led.Height = 12; led.Fill = ColorBrush("#c3c3c3"); }
                 if (element is TextBox) element.MinWidth = 70;
                 if (Regex.IsMatch(field.Name, "^(S?grdDisplay|grdModule|PsgrdModule|PsModule|S?vBoxDIM|[ot]?chartDisplay|[ot]?dataLogGrid|tabModule|wTabChassis|tabMeasData)")) element.Visibility = Visibility.Collapsed;
                 if (field.Name.Contains("lblREM")) element.Visibility = Visibility.Hidden;
@@ -1018,7 +1018,7 @@ namespace WelsaLix {
             Button closeWindow = NewButton(btn_closeWindow_Click); closeWindow.Content = "CLOSE";
             closeWindow.PreviewKeyDown += btn_closeWindow_PreviewKeyDown;
             txtInterface.IsReadOnly = true; txtInterface.Background = Brushes.Transparent;
-            BottomPane.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#2f2f6d"));
+            BottomPane.Background = ColorBrush("#2f2f6d");
             TextElement.SetForeground(BottomPane, Brushes.White);
             BottomPane.Children.Add(Wrap(txtInterface, lblBank, txtBank, btnBankInc, btnBankDec, lblState, txtState, btnStateInc, btnStateDec,
                 rBtnState1, rBtnState2, rBtnState3, rBtnState4, rBtnState5, rBtnState6, rBtnState7, rBtnState8, rBtnState9, rBtnState10,

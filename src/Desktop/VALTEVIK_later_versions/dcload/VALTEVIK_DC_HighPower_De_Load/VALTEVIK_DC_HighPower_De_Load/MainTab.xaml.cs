@@ -630,7 +630,7 @@ namespace WelsaLix
             foreach (string sTab in new[] { "", "S" })
             {
                 TextBox tBox = PanelControl<TextBox>(sTab + "txtPower", sChan);
-                if (bOn) tBox.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffff00"));
+                if (bOn) tBox.Background = ColorBrush("#ffff00");
                 else tBox.ClearValue(Control.BackgroundProperty);
             }
         }
