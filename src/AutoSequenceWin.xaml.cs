@@ -504,7 +504,10 @@ namespace WelsaLix
             finally
             {
                 if (globalVar.bSeqFileCreated)
+                {
                     seqFileWriteObj.Close();
+                    globalVar.bSeqFileCreated = false;
+                }
             }
         }
         #endregion

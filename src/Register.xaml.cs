@@ -7,7 +7,7 @@ namespace WelsaLix
 {
     /// <summary>
     /// Interaction logic for Register.xaml: keeps the registration code the user received in License.dat,
-    /// the file the licence check at Start reads. The check itself stays the only gate.
+    /// the file the licence check at Connect reads. The check itself stays the only gate.
     /// </summary>
     public partial class Register : Window
     {
@@ -35,7 +35,7 @@ namespace WelsaLix
                 return;
             }
 
-            MessageBox.Show("Registration code saved. It is verified when you connect to an instrument (Start...).");
+            MessageBox.Show("Registration code saved. It is verified when you connect to an instrument (Connect...).");
             this.Close();
         }
 

@@ -6,8 +6,10 @@
 // It listens on 127.0.0.1 (port 5025 unless --port is given; the GPIB stand-in connects there too) and, with
 // --serial, on that serial port. The models (names from MainWindow's list, e.g. 41D3024 42D5006) fill
 // modules 1, 2, ... Per channel ("1", "1A", "1B", selected with CHAN) it keeps every "HEADER value" it is
-// sent and answers "HEADER?" with it, or 0. *IDN? gives the module count as 44M01, 44M02 or 44M04,
-// Name? the selected module's model, CHAN? the selected channel, ERR? and measurements 0.
+// sent and answers "HEADER?" with it, or 0; ON/HIGH are kept as 1, OFF/LOW as 0 and CC, CR, CV, CP, LED as
+// 0..4. "CHAN n" on a dual module (model 42...) selects that module's last channel A or B (A at first).
+// *IDN? gives the module count as 44M01, 44M02 or 44M04, Name? the selected module's model, CHAN? the
+// selected channel, ERR? and measurements 0.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +25,8 @@ namespace DcLoad
     {
         private static readonly Dictionary<string, string> settings = new Dictionary<string, string>();
         private static readonly List<string> models = new List<string>();
+        private static readonly Dictionary<int, string> sides = new Dictionary<int, string>();
+        private static readonly string[] modes = { "CC", "CR", "CV", "CP", "LED" };
 
         public static void Main(string[] args)
         {
@@ -83,8 +87,8 @@ namespace DcLoad
 
             if (!header.EndsWith("?"))
             {
-                if (header == "CHAN") channel = value.ToUpperInvariant();
-                else if (value != "") lock (settings) settings[channel + " " + header] = value;
+                if (header == "CHAN") channel = Channel(value.ToUpperInvariant());
+                else if (value != "") lock (settings) settings[channel + " " + header] = Stored(value);
                 return null;
             }
 
@@ -105,6 +109,29 @@ namespace DcLoad
             string stored;
             lock (settings)
                 return settings.TryGetValue(channel + " " + header.TrimEnd('?'), out stored) ? stored : "0";
+        }
+
+        // a dual module keeps its last channel A or B when only its number is sent
+        private static string Channel(string chan)
+        {
+            int module = int.Parse(chan.Substring(0, 1));
+            if (module > models.Count || !models[module - 1].StartsWith("42")) return chan;
+            lock (sides)
+            {
+                if (chan.Length > 1) sides[module] = chan.Substring(1);
+                else if (!sides.ContainsKey(module)) sides[module] = "A";
+                return module + sides[module];
+            }
+        }
+
+        // the words the program sends, kept as the numbers it reads back
+        private static string Stored(string value)
+        {
+            string word = value.ToUpperInvariant();
+            if (word == "ON" || word == "HIGH") return "1";
+            if (word == "OFF" || word == "LOW") return "0";
+            int mode = Array.IndexOf(modes, word);
+            return mode >= 0 ? mode.ToString() : value;
         }
     }
 }

@@ -554,7 +554,7 @@ namespace WelsaLix
 
         private void SetTraceColor(LineGraph trace, Color color)
         {
-            if (trace != null) trace.LinePen = new Pen(new SolidColorBrush(color), 2);
+            trace.LinePen = new Pen(new SolidColorBrush(color), 2);
         }
 
         private void DefaultColor(string comboName)
@@ -661,11 +661,7 @@ namespace WelsaLix
                 logCheck.IsChecked = false;
                 return;
             }
-            if (sPath != LogPaths(ch)[ichan])
-            {
-                LogPaths(ch)[ichan] = sPath;
-                LogFilesCreated(ch)[ichan] = false;
-            }
+            UseLogFile(ichan, ch, sPath);
             logTimer.Interval = TimeSpan.FromSeconds(dInterval);
             logTimer.Start();
         }
@@ -675,7 +671,18 @@ namespace WelsaLix
             string sSet, sKey, ch;
             int ichan;
             LogTarget(sender, "btnFileOpen", out sSet, out sKey, out ichan, out ch);
-            BrowseLogFile(sSet, sKey);
+            string sPath = BrowseLogFile(sSet, sKey);
+            if (sPath != "") UseLogFile(ichan, ch, sPath);
+        }
+
+        // a new path starts a new log file: its header line is written again if it is empty
+        private void UseLogFile(int ichan, string ch, string sPath)
+        {
+            if (sPath != LogPaths(ch)[ichan])
+            {
+                LogPaths(ch)[ichan] = sPath;
+                LogFilesCreated(ch)[ichan] = false;
+            }
         }
 
         // asks for the log file of a channel and shows it in its path box; "" when none was chosen

@@ -165,12 +165,12 @@ namespace WelsaLix
             {
                 // Send the MPPT time command
                 sSendData = txtMPPT.Text.ToString();
-                sCommand = "MPPTIME " + sSendData;
+                sCommand = "MPPTIME " + sSendData + "\n";
                 wrCommand.WriteData(0, sCommand);
 
                 // Send the average command
                 sSendData = txtAverage.Text.ToString();
-                sCommand = "AVER " + sSendData;
+                sCommand = "AVER " + sSendData + "\n";
                 wrCommand.WriteData(0, sCommand);
             }
 
