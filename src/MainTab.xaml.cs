@@ -948,7 +948,6 @@ namespace WelsaLix
       wrCommand.WriteData(0, tNext ? sDimOn : sDimOff);
       globalVar.bDIMIsButtonPressed[iChan] = tNext;
       ((Button)this.FindName("btnDIM" + iChan)).Background = ColorBrush(tNext ? "#ffff00" : "#e3e3e3");
-      ((Button)this.FindName("SbtnDIM" + iChan)).Background = ColorBrush(tNext ? "#ffff00" : "#e3e3e3");
     }
     #endregion
 
@@ -1016,7 +1015,6 @@ namespace WelsaLix
       globalVar.bStartDualMeasIsPressed[slot] = !globalVar.bStartDualMeasIsPressed[slot];
       string tColor = globalVar.bStartDualMeasIsPressed[slot] ? "#ffff00" : "#e3e3e3";
       ((Button)this.FindName("btnSetDualMeas" + slot)).Background = ColorBrush(tColor);
-      ((Button)this.FindName("SbtnSetDualMeas" + slot)).Background = ColorBrush(tColor);
     }
 
     private void setPauseMeasureState(int slot, bool state)

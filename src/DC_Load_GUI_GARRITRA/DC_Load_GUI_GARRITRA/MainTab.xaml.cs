@@ -1353,7 +1353,7 @@ namespace WelsaLix
                 {
                     wtxtVoltS1.Text = sVolt;
                     wtxtCurrS1.Text = sCurr;
-                    wtxtPowerS1.Text = sPower;
+                    if (!bEditing) wtxtPowerS1.Text = sPower;
                 }
             }
         }

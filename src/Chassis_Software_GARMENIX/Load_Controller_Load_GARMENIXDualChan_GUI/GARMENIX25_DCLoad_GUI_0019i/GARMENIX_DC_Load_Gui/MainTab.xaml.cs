@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -182,6 +183,7 @@ namespace WelsaLix {
             NameScope.SetNameScope(this, new NameScope());
             Resources["styleTabItemRight"] = new Style(typeof(TabItem));
             Title = "GARMENIX DC Load Gui"; Width = 1620; Height = 900; WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            WindowStyle = WindowStyle.None; ResizeMode = ResizeMode.NoResize;
             this.MouseLeftButtonDown += Window_MouseLeftButtonDown;
 
             BuildMainFrame();
@@ -199,6 +201,7 @@ namespace WelsaLix {
             root.Children.Add(BottomPane); root.Children.Add(MainTabControl);
             Content = root;
             NameControls();
+            BindTwins();
         }
 
         // every control field gets its field name, is registered, and gets its first text and visibility
@@ -215,6 +218,23 @@ namespace WelsaLix {
                 if (Regex.IsMatch(field.Name, "^(S?grdDisplay|grdModule|PsgrdModule|PsModule|S?vBoxDIM|[ot]?chartDisplay|[ot]?dataLogGrid|tabModule|wTabChassis|tabMeasData)")) element.Visibility = Visibility.Collapsed;
                 if (field.Name.Contains("lblREM")) element.Visibility = Visibility.Hidden;
             }
+        }
+
+        // the module tabs' ("S...") and the chassis tab's ("w...") labels, LEDs and buttons show what their main-frame control shows
+        void BindTwins() {
+            foreach (FieldInfo field in typeof(MainTab).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                FrameworkElement twin = field.GetValue(this) as FrameworkElement;
+                FrameworkElement main = Regex.IsMatch(field.Name, "^[Sw]") ? FindName(field.Name.Substring(1)) as FrameworkElement : null;
+                if (main == null || !(twin is Label || twin is Ellipse || twin is Button || twin is RadioButton)) continue;
+                Follow(twin, main, VisibilityProperty);
+                if (twin is Label) Follow(twin, main, Label.ContentProperty);
+                if (twin is Ellipse) Follow(twin, main, Shape.FillProperty);
+                if (twin is Button) { Follow(twin, main, Control.BackgroundProperty); Follow(twin, main, Control.ForegroundProperty); }
+            }
+        }
+
+        static void Follow(FrameworkElement twin, FrameworkElement main, DependencyProperty property) {
+            twin.SetBinding(property, new Binding { Path = new PropertyPath(property), Source = main, Mode = BindingMode.OneWay });
         }
 
         static readonly Dictionary<string, string> ControlTexts = new Dictionary<string, string> {
