@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
@@ -84,19 +85,19 @@ namespace RegClass
             {
                 string regName = "dCCresolution" + queryChan;
                 string dCurrRes = registryCall.GetSetting(sReg, regName, "0.100");
-                globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes);
+                globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                 regName = "dCRresolution" + queryChan;
                 string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes);
+                globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
 
                 regName = "dCVresolution" + queryChan;
                 string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");
-                globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes);
+                globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes, CultureInfo.InvariantCulture);
 
                 regName = "dCPresolution" + queryChan;
                 string dPowRes = registryCall.GetSetting(sReg, regName, "10.0");
-                globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes);
+                globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -104,37 +105,37 @@ namespace RegClass
                 {
                     string regName = "dCCresolutionA" + queryChan;
                     string dCurrRes = registryCall.GetSetting(sReg, regName, "0.100");
-                    globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes);
+                    globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                     regName = "dCRresolutionA" + queryChan;
                     string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes);
+                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
 
                     regName = "dCVresolutionA" + queryChan;
                     string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");
-                    globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes);
+                    globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes, CultureInfo.InvariantCulture);
 
                     regName = "dCPresolutionA" + queryChan;
                     string dPowRes = registryCall.GetSetting(sReg, regName, "10.0");
-                    globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes);
+                    globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes, CultureInfo.InvariantCulture);
                 }
                 else                        //Gui is for Dual Module B;
                 {
                     string regName = "dCCresolutionB" + queryChan;
                     string dCurrRes = registryCall.GetSetting(sReg, regName, "0.100");
-                    globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes);
+                    globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                     regName = "dCRresolutionB" + queryChan;
                     string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes);
+                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
 
                     regName = "dCVresolutionB" + queryChan;
                     string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");
-                    globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes);
+                    globalVar.dCVresolution[iDutNum] = double.Parse(dVoltRes, CultureInfo.InvariantCulture);
                     
                     regName = "dCPresolutionB" + queryChan;
                     string dPowRes = registryCall.GetSetting(sReg, regName, "10.0");
-                    globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes);
+                    globalVar.dCPresolution[iDutNum] = double.Parse(dPowRes, CultureInfo.InvariantCulture);
                 }
             }
         }

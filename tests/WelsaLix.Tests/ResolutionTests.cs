@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using RegClass;
 using Xunit;
 
@@ -43,6 +45,28 @@ namespace WelsaLix.Tests
             globalVar.iChannelSelected[2] = 2;
             new registryCall().getRegResolution("2B");
             Assert.Equal(0.7, globalVar.dCVresolution[2]);
+        }
+
+        // the steps are kept with a decimal point (as the defaults are written) whatever the user's culture
+        [Fact]
+        public void StepsAreReadWithADecimalPointUnderACommaCulture()
+        {
+            CultureInfo previous = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                globalVar.iDisplayModule[4] = 1;
+                registryCall.SaveSetting("ModuleResolution4", "dCPresolution4", "2.5");
+
+                new registryCall().getRegResolution("4");
+
+                Assert.Equal(0.1, globalVar.dCCresolution[4]);
+                Assert.Equal(2.5, globalVar.dCPresolution[4]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
         }
     }
 }

@@ -47,7 +47,10 @@ namespace CommClass
                 else if (WelsaLix.globalVar.iInterfaceBus == 2)
                     device[handle] = new Device(int.Parse(param1), (byte)param2, (byte)param3);
                 else if (WelsaLix.globalVar.iInterfaceBus == 3)
+                {
                     server[handle] = new TcpClient(param1, param2);
+                    server[handle].ReceiveTimeout = 500;
+                }
             }
             catch (Exception e1)
             {
@@ -103,7 +106,8 @@ namespace CommClass
 
             CultureInfo sTargetCulture = new CultureInfo("en-US");
 
-            Double.TryParse(CommaNumber, NumberStyles.Float, sCurrentCulture, out dbNum);
+            if (!Double.TryParse(CommaNumber, NumberStyles.Float, sCurrentCulture, out dbNum))
+                return CommaNumber;
             
             return dbNum.ToString(sTargetCulture);
         }
@@ -131,7 +135,7 @@ namespace CommClass
                         {
                         }
                         else
-                            cmd = sCommand + " " + ConvertCommaToDecimal(sValueParam);
+                            cmd = sCommand + " " + ConvertCommaToDecimal(sValueParam.TrimEnd('\n')) + "\n";
                     }
                 }
 
@@ -156,7 +160,7 @@ namespace CommClass
             }
             catch (Exception e1)
             {
-                System.Windows.MessageBox.Show("Communication Failed", e1.Message, MessageBoxButton.OK, MessageBoxImage.Warning);
+                System.Windows.MessageBox.Show(e1.Message, "Communication Failed", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return "1";
             }
         }
