@@ -332,9 +332,10 @@ namespace WelsaLix
             }
 
             string ab = ChannelLetter(int.Parse(queryChan.Replace("A", "").Replace("B", "")));
-            SaveSettings("ModuleResolution" + queryChan,
+            if (!SaveSettings("ModuleResolution" + queryChan,
                 new[] { "dCCresolution" + ab + queryChan, "dCRresolution" + ab + queryChan, "dCVresolution" + ab + queryChan, "dCPresolution" + ab + queryChan },
-                new[] { "xTxtCCmode", "xTxtCRmode", "xTxtCVmode", "xTxtCPmode" }, module);
+                new[] { "xTxtCCmode", "xTxtCRmode", "xTxtCVmode", "xTxtCPmode" }, module))
+                return;
 
             this.Close();
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -113,7 +114,7 @@ namespace WelsaLix
             xTxtOcpStart.Height = 30;
             xTxtOcpStart.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(xStartNum, out xFormattedValue);
-            xTxtOcpStart.Text = Double.Parse(xStartNum).ToString(xFormattedValue);
+            xTxtOcpStart.Text = Double.Parse(xStartNum, CultureInfo.InvariantCulture).ToString(xFormattedValue);
             xTxtOcpStart.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtOcpStart.FontSize = 20;
             xTxtOcpStart.BorderThickness = new Thickness(0, 0, 0, 0);     //No borderline required
@@ -157,7 +158,7 @@ namespace WelsaLix
             xTxtOcpStep.Height = 30;
             xTxtOcpStep.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(xStepNum, out xFormattedValue);
-            xTxtOcpStep.Text = Double.Parse(xStepNum).ToString(xFormattedValue);
+            xTxtOcpStep.Text = Double.Parse(xStepNum, CultureInfo.InvariantCulture).ToString(xFormattedValue);
             xTxtOcpStep.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtOcpStep.FontSize = 20;
             xTxtOcpStep.BorderThickness = new Thickness(0, 0, 0, 0);     //No borderline required
@@ -201,7 +202,7 @@ namespace WelsaLix
             xTxtOcpStop.Height = 30;
             xTxtOcpStop.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(xStopNum, out xFormattedValue);
-            xTxtOcpStop.Text = Double.Parse(xStopNum).ToString(xFormattedValue);
+            xTxtOcpStop.Text = Double.Parse(xStopNum, CultureInfo.InvariantCulture).ToString(xFormattedValue);
             xTxtOcpStop.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtOcpStop.FontSize = 20;
             xTxtOcpStop.BorderThickness = new Thickness(0, 0, 0, 0);     //No borderline required
@@ -245,7 +246,7 @@ namespace WelsaLix
             xTxtVoltTh.Height = 30;
             xTxtVoltTh.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(xVthRef, out xFormattedValue);
-            xTxtVoltTh.Text = Double.Parse(xVthRef).ToString(xFormattedValue);
+            xTxtVoltTh.Text = Double.Parse(xVthRef, CultureInfo.InvariantCulture).ToString(xFormattedValue);
             xTxtVoltTh.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtVoltTh.FontSize = 20;
             xTxtVoltTh.BorderThickness = new Thickness(0, 0, 0, 0);     //No borderline required
@@ -377,11 +378,24 @@ namespace WelsaLix
                 wrCommand.WriteData(0, commands[i] + " " + PopupText(boxes[i] + module) + "\n");
         }
 
-        // in simulation: each box into the registry key its Query reads
-        private void SaveSettings(string section, string[] keys, string[] boxes, string module)
+        // a box's number as typed in the user's culture; else an Entry Error, and the pop-up stays open
+        private bool PopupNumber(string name, out double dValue)
         {
+            if (double.TryParse(PopupText(name), NumberStyles.Float, CultureInfo.CurrentCulture, out dValue)) return true;
+            MessageBox.Show("Enter a number in each box", "Entry Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+            return false;
+        }
+
+        // in simulation: each box into the registry key its Query reads, with a decimal point as the Query reads it;
+        // nothing is saved (false) while a box holds no number
+        private bool SaveSettings(string section, string[] keys, string[] boxes, string module)
+        {
+            double dValue;
             for (int i = 0; i < keys.Length; i++)
-                RegClass.registryCall.SaveSetting(section, keys[i], PopupText(boxes[i] + module));
+                if (!PopupNumber(boxes[i] + module, out dValue)) return false;
+            for (int i = 0; i < keys.Length; i++)
+                RegClass.registryCall.SaveSetting(section, keys[i], wrCommand.ConvertCommaToDecimal(PopupText(boxes[i] + module)));
+            return true;
         }
 
         public void UpdateOCPsettings_Click(object sender, RoutedEventArgs e)
@@ -392,8 +406,8 @@ namespace WelsaLix
 
             if (globalVar.iInterfaceBus > 0)
                 SendSettings(module, new[] { "OCP:START", "OCP:STEP", "OCP:STOP", "VTH" }, boxes);
-            else
-                SaveSettings("OcpSettings" + module, new[] { "OcpStart" + module, "OcpStep" + module, "OcpStop" + module, "OcpVth" + module }, boxes, module);
+            else if (!SaveSettings("OcpSettings" + module, new[] { "OcpStart" + module, "OcpStep" + module, "OcpStop" + module, "OcpVth" + module }, boxes, module))
+                return;
 
             this.Close();
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -42,6 +43,7 @@ namespace WelsaLix
                 level = wrCommand.QueryData(0, "DIM:LEV?\n");
                 freq = wrCommand.QueryData(0, "FREQ?\n");
                 duty = wrCommand.QueryData(0, "DUTY?\n");
+                duty = (double.Parse(duty, CultureInfo.InvariantCulture) * 100).ToString(CultureInfo.InvariantCulture);   // a fraction, shown in %
             }
             else
             { }
@@ -114,7 +116,7 @@ namespace WelsaLix
                 tbTxtLevelDisplay.Height = 30;
                 tbTxtLevelDisplay.TextWrapping = TextWrapping.NoWrap;
                 dmCmd.QueryNumberFormat(level, out format);
-                tbTxtLevelDisplay.Text = (double.Parse(level)).ToString(format);
+                tbTxtLevelDisplay.Text = (double.Parse(level, CultureInfo.InvariantCulture)).ToString(format);
                 tbTxtLevelDisplay.FontFamily = new FontFamily("Arial");
                 tbTxtLevelDisplay.FontSize = 20;
                 tbTxtLevelDisplay.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -162,7 +164,7 @@ namespace WelsaLix
                 tbTxtFreqDisplay.Height = 30;
                 tbTxtFreqDisplay.TextWrapping = TextWrapping.NoWrap;
                 dmCmd.QueryNumberFormat(freq, out format);
-                tbTxtFreqDisplay.Text = (double.Parse(freq)).ToString(format);
+                tbTxtFreqDisplay.Text = (double.Parse(freq, CultureInfo.InvariantCulture)).ToString(format);
                 tbTxtFreqDisplay.FontFamily = new FontFamily("Arial");
                 tbTxtFreqDisplay.FontSize = 20;
                 tbTxtFreqDisplay.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -210,7 +212,7 @@ namespace WelsaLix
                 tbTxtDutyDisplay.Height = 30;
                 tbTxtDutyDisplay.TextWrapping = TextWrapping.NoWrap;
                 dmCmd.QueryNumberFormat(duty, out format);
-                tbTxtDutyDisplay.Text = (double.Parse(duty)).ToString(format);
+                tbTxtDutyDisplay.Text = (double.Parse(duty, CultureInfo.InvariantCulture)).ToString(format);
                 tbTxtDutyDisplay.FontFamily = new FontFamily("Arial");
                 tbTxtDutyDisplay.FontSize = 20;
                 tbTxtDutyDisplay.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -350,7 +352,7 @@ namespace WelsaLix
 
                 double tempDuty;
 
-                tempDuty = double.Parse(tbDutyDisplay.Text);
+                if (!PopupNumber(name3, out tempDuty)) return;
                 tempDuty = tempDuty / 100;
 
                 wrCommand.WriteData(0, "CHAN " + module + "\n");

@@ -7,6 +7,7 @@ using System.Net;
 using System.Reflection;
 using System.Xml;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 
@@ -1047,25 +1048,25 @@ namespace WelsaLix
                 {
                     string skeyD = "ModuleDynSettings" + i;
                     string skeyN = "ModuleDynTimeHi" + i;
-                    globalVar.dDYNtimeHighOn[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"));
+                    globalVar.dDYNtimeHighOn[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"), CultureInfo.InvariantCulture);
                     string skeyF = "ModuleDynTimeLo" + i;
-                    globalVar.dDYNtimeLowOn[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"));
+                    globalVar.dDYNtimeLowOn[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"), CultureInfo.InvariantCulture);
                 }
                 for (int i = 1; i < 5; i++)
                 {
                     string skeyD = "ModuleDynSettings" + i + "A";
                     string skeyN = "ModuleDynTimeHi" + i + "A";
-                    globalVar.dDYNtimeHighOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"));
+                    globalVar.dDYNtimeHighOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"), CultureInfo.InvariantCulture);
                     string skeyF = "ModuleDynTimeLo" + i + "A";
-                    globalVar.dDYNtimeLowOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"));
+                    globalVar.dDYNtimeLowOnA[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"), CultureInfo.InvariantCulture);
                 }
                 for (int i = 1; i < 5; i++)
                 {
                     string skeyD = "ModuleDynSettings" + i + "B";
                     string skeyN = "ModuleDynTimeHi" + i + "B";
-                    globalVar.dDYNtimeHighOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"));
+                    globalVar.dDYNtimeHighOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyN, "1000"), CultureInfo.InvariantCulture);
                     string skeyF = "ModuleDynTimeLo" + i + "B";
-                    globalVar.dDYNtimeLowOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"));
+                    globalVar.dDYNtimeLowOnB[i] = Double.Parse(RegClass.registryCall.GetSetting(skeyD, skeyF, "1000"), CultureInfo.InvariantCulture);
                 }
 
                 // Series 5

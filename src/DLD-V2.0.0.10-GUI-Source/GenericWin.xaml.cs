@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -172,7 +173,7 @@ namespace WelsaLix
             xTxtTimeShort.TextWrapping = TextWrapping.NoWrap;
             if (xShortTime.IsChecked == true) xTxtTimeShort.IsReadOnly = false;
             dmCmd.QueryNumberFormat(iTStime, out doubleFmt);
-            xTxtTimeShort.Text = Double.Parse(iTStime).ToString(doubleFmt);
+            xTxtTimeShort.Text = Double.Parse(iTStime, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtTimeShort.FontFamily = new FontFamily("Arial");
             xTxtTimeShort.FontSize = 20;
             xTxtTimeShort.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -228,7 +229,7 @@ namespace WelsaLix
             xTxtVoltHi.Height = 30;
             xTxtVoltHi.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(iVoltHigh, out doubleFmt);
-            xTxtVoltHi.Text = Double.Parse(iVoltHigh).ToString(doubleFmt);
+            xTxtVoltHi.Text = Double.Parse(iVoltHigh, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtVoltHi.FontFamily = new FontFamily("Arial");
             xTxtVoltHi.FontSize = 20;
             xTxtVoltHi.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -274,7 +275,7 @@ namespace WelsaLix
             xTxtVoltLo.Height = 30;
             xTxtVoltLo.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(iVoltLow, out doubleFmt);
-            xTxtVoltLo.Text = Double.Parse(iVoltLow).ToString(doubleFmt);
+            xTxtVoltLo.Text = Double.Parse(iVoltLow, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtVoltLo.FontFamily = new FontFamily("Arial");
             xTxtVoltLo.FontSize = 20;
             xTxtVoltLo.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -402,8 +403,10 @@ namespace WelsaLix
             else
             {
                 string registryPath = "ShortSettings" + module;
-                SaveSettings(registryPath, new[] { "ShortVoltHigh" + module, "ShortVoltLow" + module }, new[] { "xTxtVoltHi", "xTxtVoltLo" }, module);
-                registryCall.SaveSetting(registryPath, "ShortContTime" + module, bContinuous ? "0.0" : sTime);
+                double dTime;
+                if (!bContinuous && !PopupNumber("xTxtTimeShort" + module, out dTime)) return;
+                if (!SaveSettings(registryPath, new[] { "ShortVoltHigh" + module, "ShortVoltLow" + module }, new[] { "xTxtVoltHi", "xTxtVoltLo" }, module)) return;
+                registryCall.SaveSetting(registryPath, "ShortContTime" + module, bContinuous ? "0.0" : wrCommand.ConvertCommaToDecimal(sTime));
             }
 
             this.Close();

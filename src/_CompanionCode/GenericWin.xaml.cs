@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -112,7 +113,7 @@ namespace WelsaLix
             xTxtTimeHi.Height = 30;
             xTxtTimeHi.TextWrapping = System.Windows.TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(strTimeHi, out tmpString);
-            xTxtTimeHi.Text = double.Parse(strTimeHi).ToString(tmpString);
+            xTxtTimeHi.Text = double.Parse(strTimeHi, CultureInfo.InvariantCulture).ToString(tmpString);
             xTxtTimeHi.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtTimeHi.FontSize = 20;
             xTxtTimeHi.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
@@ -157,7 +158,7 @@ namespace WelsaLix
             xTxtTimeLo.Height = 30;
             xTxtTimeLo.TextWrapping = System.Windows.TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(strTimeLo, out tmpString);
-            xTxtTimeLo.Text = double.Parse(strTimeLo).ToString(tmpString);
+            xTxtTimeLo.Text = double.Parse(strTimeLo, CultureInfo.InvariantCulture).ToString(tmpString);
             xTxtTimeLo.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtTimeLo.FontSize = 20;
             xTxtTimeLo.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
@@ -202,7 +203,7 @@ namespace WelsaLix
             xTxtRise.Height = 30;
             xTxtRise.TextWrapping = System.Windows.TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(strRise, out tmpString);
-            xTxtRise.Text = double.Parse(strRise).ToString(tmpString);
+            xTxtRise.Text = double.Parse(strRise, CultureInfo.InvariantCulture).ToString(tmpString);
             xTxtRise.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtRise.FontSize = 20;
             xTxtRise.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
@@ -247,7 +248,7 @@ namespace WelsaLix
             xTxtFall.Height = 30;
             xTxtFall.TextWrapping = System.Windows.TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(strFall, out tmpString);
-            xTxtFall.Text = double.Parse(strFall).ToString(tmpString);
+            xTxtFall.Text = double.Parse(strFall, CultureInfo.InvariantCulture).ToString(tmpString);
             xTxtFall.FontFamily = new System.Windows.Media.FontFamily("Arial");
             xTxtFall.FontSize = 20;
             xTxtFall.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
@@ -361,8 +362,8 @@ namespace WelsaLix
             {
                 string strTimeHi = PopupText("xTxtTimeHi" + module);
                 string strTimeLo = PopupText("xTxtTimeLo" + module);
-                RegClass.registryCall.SaveSetting("ModuleDynSettings" + module, "ModuleDynTimeHi" + module, strTimeHi);
-                RegClass.registryCall.SaveSetting("ModuleDynSettings" + module, "ModuleDynTimeLo" + module, strTimeLo);
+                if (!SaveSettings("ModuleDynSettings" + module, new[] { "ModuleDynTimeHi" + module, "ModuleDynTimeLo" + module }, new[] { "xTxtTimeHi", "xTxtTimeLo" }, module))
+                    return;
 
                 // the simulation reads the times of the channel while it runs
                 string ch = ChannelLetter(axis);

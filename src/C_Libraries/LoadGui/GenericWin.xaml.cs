@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -22,7 +23,7 @@ namespace WelsaLix
             string sLimitCurrLow = "0";    
             string sLimitPowerHigh = "0";
             string sLimitPowerLow = "0";
-            string sLimitNg = "0";
+            string sLimitNg = "1";
 
             dmCmd = new DisplayClass.displayMethods();
             wrCommand = new CommClass.procCommands();
@@ -39,22 +40,22 @@ namespace WelsaLix
                 if (globalVar.iDisplayModule[channel] == 1)
                 {
                     sLimitVoltHigh = wrCommand.QueryData(0, "LIM:VOLT:HIGH?\n");
-                    globalVar.dNGLimitVoltHigh[channel] = double.Parse(sLimitVoltHigh);
+                    globalVar.dNGLimitVoltHigh[channel] = double.Parse(sLimitVoltHigh, CultureInfo.InvariantCulture);
 
                     sLimitVoltLow = wrCommand.QueryData(0, "LIM:VOLT:LOW?\n");
-                    globalVar.dNGLimitVoltLow[channel] = double.Parse(sLimitVoltLow);
+                    globalVar.dNGLimitVoltLow[channel] = double.Parse(sLimitVoltLow, CultureInfo.InvariantCulture);
 
                     sLimitCurrHigh = wrCommand.QueryData(0, "LIM:CURR:HIGH?\n");
-                    globalVar.dNGLimitCurrHigh[channel] = double.Parse(sLimitCurrHigh);
+                    globalVar.dNGLimitCurrHigh[channel] = double.Parse(sLimitCurrHigh, CultureInfo.InvariantCulture);
 
                     sLimitCurrLow = wrCommand.QueryData(0, "LIM:CURR:LOW?\n");
-                    globalVar.dNGLimitCurrLow[channel] = double.Parse(sLimitCurrLow);
+                    globalVar.dNGLimitCurrLow[channel] = double.Parse(sLimitCurrLow, CultureInfo.InvariantCulture);
 
                     sLimitPowerHigh = wrCommand.QueryData(0, "LIM:POW:HIGH?\n");
-                    globalVar.dNGLimitPowerHigh[channel] = double.Parse(sLimitPowerHigh);
+                    globalVar.dNGLimitPowerHigh[channel] = double.Parse(sLimitPowerHigh, CultureInfo.InvariantCulture);
 
                     sLimitPowerLow = wrCommand.QueryData(0, "LIM:POW:LOW?\n");
-                    globalVar.dNGLimitPowerLow[channel] = double.Parse(sLimitPowerLow);
+                    globalVar.dNGLimitPowerLow[channel] = double.Parse(sLimitPowerLow, CultureInfo.InvariantCulture);
 
                     sLimitNg = wrCommand.QueryData(0, "NG?\n");
                     globalVar.iNGLimitState[channel] = int.Parse(sLimitNg);
@@ -64,22 +65,22 @@ namespace WelsaLix
                     if (globalVar.iChannelSelected[channel] == 1)
                     {
                         sLimitVoltHigh = wrCommand.QueryData(0, "LIM:VOLT:HIGH?\n");
-                        globalVar.dNGLimitVoltHighA[channel] = double.Parse(sLimitVoltHigh);
+                        globalVar.dNGLimitVoltHighA[channel] = double.Parse(sLimitVoltHigh, CultureInfo.InvariantCulture);
 
                         sLimitVoltLow = wrCommand.QueryData(0, "LIM:VOLT:LOW?\n");
-                        globalVar.dNGLimitVoltLowA[channel] = double.Parse(sLimitVoltLow);
+                        globalVar.dNGLimitVoltLowA[channel] = double.Parse(sLimitVoltLow, CultureInfo.InvariantCulture);
 
                         sLimitCurrHigh = wrCommand.QueryData(0, "LIM:CURR:HIGH?\n");
-                        globalVar.dNGLimitCurrHighA[channel] = double.Parse(sLimitCurrHigh);
+                        globalVar.dNGLimitCurrHighA[channel] = double.Parse(sLimitCurrHigh, CultureInfo.InvariantCulture);
 
                         sLimitCurrLow = wrCommand.QueryData(0, "LIM:CURR:LOW?\n");
-                        globalVar.dNGLimitCurrLowA[channel] = double.Parse(sLimitCurrLow);
+                        globalVar.dNGLimitCurrLowA[channel] = double.Parse(sLimitCurrLow, CultureInfo.InvariantCulture);
 
                         sLimitPowerHigh = wrCommand.QueryData(0, "LIM:POW:HIGH?\n");
-                        globalVar.dNGLimitPowerHighA[channel] = double.Parse(sLimitPowerHigh);
+                        globalVar.dNGLimitPowerHighA[channel] = double.Parse(sLimitPowerHigh, CultureInfo.InvariantCulture);
 
                         sLimitPowerLow = wrCommand.QueryData(0, "LIM:POW:LOW?\n");
-                        globalVar.dNGLimitPowerLowA[channel] = double.Parse(sLimitPowerLow);
+                        globalVar.dNGLimitPowerLowA[channel] = double.Parse(sLimitPowerLow, CultureInfo.InvariantCulture);
 
                         sLimitNg = wrCommand.QueryData(0, "NG?\n");
                         globalVar.iNGLimitStateA[channel] = int.Parse(sLimitNg);
@@ -87,22 +88,22 @@ namespace WelsaLix
                     else
                     {
                         sLimitVoltHigh = wrCommand.QueryData(0, "LIM:VOLT:HIGH?\n");
-                        globalVar.dNGLimitVoltHighB[channel] = double.Parse(sLimitVoltHigh);
+                        globalVar.dNGLimitVoltHighB[channel] = double.Parse(sLimitVoltHigh, CultureInfo.InvariantCulture);
 
                         sLimitVoltLow = wrCommand.QueryData(0, "LIM:VOLT:LOW?\n");
-                        globalVar.dNGLimitVoltLowB[channel] = double.Parse(sLimitVoltLow);
+                        globalVar.dNGLimitVoltLowB[channel] = double.Parse(sLimitVoltLow, CultureInfo.InvariantCulture);
 
                         sLimitCurrHigh = wrCommand.QueryData(0, "LIM:CURR:HIGH?\n");
-                        globalVar.dNGLimitCurrHighB[channel] = double.Parse(sLimitCurrHigh);
+                        globalVar.dNGLimitCurrHighB[channel] = double.Parse(sLimitCurrHigh, CultureInfo.InvariantCulture);
 
                         sLimitCurrLow = wrCommand.QueryData(0, "LIM:CURR:LOW?\n");
-                        globalVar.dNGLimitCurrLowB[channel] = double.Parse(sLimitCurrLow);
+                        globalVar.dNGLimitCurrLowB[channel] = double.Parse(sLimitCurrLow, CultureInfo.InvariantCulture);
 
                         sLimitPowerHigh = wrCommand.QueryData(0, "LIM:POW:HIGH?\n");
-                        globalVar.dNGLimitPowerHighB[channel] = double.Parse(sLimitPowerHigh);
+                        globalVar.dNGLimitPowerHighB[channel] = double.Parse(sLimitPowerHigh, CultureInfo.InvariantCulture);
 
                         sLimitPowerLow = wrCommand.QueryData(0, "LIM:POW:LOW?\n");
-                        globalVar.dNGLimitPowerLowB[channel] = double.Parse(sLimitPowerLow);
+                        globalVar.dNGLimitPowerLowB[channel] = double.Parse(sLimitPowerLow, CultureInfo.InvariantCulture);
 
                         sLimitNg = wrCommand.QueryData(0, "NG?\n");
                         globalVar.iNGLimitStateB[channel] = int.Parse(sLimitNg);
@@ -224,7 +225,7 @@ namespace WelsaLix
             limitWinNgGrpBox.Margin = new Thickness(0, 36, 0, 0);
 
             RadioButton limitWinNgOnRadio = new RadioButton();
-            limitWinNgOnRadio.IsChecked = true;
+            limitWinNgOnRadio.IsChecked = sLimitNg != "0";
             limitWinNgOnRadio.Content = "ON";
             limitWinNgOnRadio.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
             
@@ -235,6 +236,7 @@ namespace WelsaLix
             limitWinNgOnRadio.Width = 54;
 
             RadioButton limitWinNgOffRadio = new RadioButton();
+            limitWinNgOffRadio.IsChecked = sLimitNg == "0";
             limitWinNgOffRadio.Content = "OFF";
             limitWinNgOffRadio.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
            
@@ -276,7 +278,7 @@ namespace WelsaLix
             string xTxtVoltHiFormat;
             dmCmd.QueryNumberFormat(sLimitVoltHigh, out xTxtVoltHiFormat);
 
-            xTxtVoltHi.Text = double.Parse(sLimitVoltHigh).ToString(xTxtVoltHiFormat);
+            xTxtVoltHi.Text = double.Parse(sLimitVoltHigh, CultureInfo.InvariantCulture).ToString(xTxtVoltHiFormat);
 
             xTxtVoltHi.FontFamily = new FontFamily("Arial");
             xTxtVoltHi.FontSize = 20;
@@ -324,7 +326,7 @@ namespace WelsaLix
 
             string xTxtVoltLoFormat;
             dmCmd.QueryNumberFormat(sLimitVoltLow, out xTxtVoltLoFormat);
-            xTxtVoltLo.Text = double.Parse(sLimitVoltLow).ToString(xTxtVoltLoFormat);
+            xTxtVoltLo.Text = double.Parse(sLimitVoltLow, CultureInfo.InvariantCulture).ToString(xTxtVoltLoFormat);
 
             xTxtVoltLo.FontFamily = new FontFamily("Arial");
             xTxtVoltLo.FontSize = 20;
@@ -372,7 +374,7 @@ namespace WelsaLix
 
             string xTxtCurrHiFormat;
             dmCmd.QueryNumberFormat(sLimitCurrHigh, out xTxtCurrHiFormat);
-            xTxtCurrHi.Text = double.Parse(sLimitCurrHigh).ToString(xTxtCurrHiFormat);
+            xTxtCurrHi.Text = double.Parse(sLimitCurrHigh, CultureInfo.InvariantCulture).ToString(xTxtCurrHiFormat);
 
             xTxtCurrHi.FontFamily = new FontFamily("Arial");
             xTxtCurrHi.FontSize = 20;
@@ -421,7 +423,7 @@ namespace WelsaLix
             string xTxtCurrLoFormat;
             dmCmd.QueryNumberFormat(sLimitCurrLow, out xTxtCurrLoFormat);
 
-            xTxtCurrLo.Text = double.Parse(sLimitCurrLow).ToString(xTxtCurrLoFormat);
+            xTxtCurrLo.Text = double.Parse(sLimitCurrLow, CultureInfo.InvariantCulture).ToString(xTxtCurrLoFormat);
 
             xTxtCurrLo.FontFamily = new FontFamily("Arial");
             xTxtCurrLo.FontSize = 20;
@@ -471,7 +473,7 @@ namespace WelsaLix
             string xTxtPowerHiFormat;
             dmCmd.QueryNumberFormat(sLimitPowerHigh, out xTxtPowerHiFormat);
 
-            xTxtPowerHi.Text = double.Parse(sLimitPowerHigh).ToString(xTxtPowerHiFormat);
+            xTxtPowerHi.Text = double.Parse(sLimitPowerHigh, CultureInfo.InvariantCulture).ToString(xTxtPowerHiFormat);
       
             xTxtPowerHi.FontFamily = new FontFamily("Arial");
             xTxtPowerHi.FontSize = 20;
@@ -519,7 +521,7 @@ namespace WelsaLix
 
             string xTxtPowerLoFormat;
             dmCmd.QueryNumberFormat(sLimitPowerLow, out xTxtPowerLoFormat);
-            xTxtPowerLo.Text = double.Parse(sLimitPowerLow).ToString(xTxtPowerLoFormat);
+            xTxtPowerLo.Text = double.Parse(sLimitPowerLow, CultureInfo.InvariantCulture).ToString(xTxtPowerLoFormat);
 
             xTxtPowerLo.FontFamily = new FontFamily("Arial");
             xTxtPowerLo.FontSize = 20;
@@ -639,9 +641,10 @@ namespace WelsaLix
             else
             {
                 string ab = ChannelLetter(axis);
-                SaveSettings("NGLimits" + module,
+                if (!SaveSettings("NGLimits" + module,
                     new[] { "NGLimitVoltHigh" + ab + module, "NGLimitVoltLow" + ab + module, "NGLimitCurrHigh" + ab + module,
-                            "NGLimitCurrLow" + ab + module, "NGLimitPowerHigh" + ab + module, "NGLimitPowerLow" + ab + module }, boxes, module);
+                            "NGLimitCurrLow" + ab + module, "NGLimitPowerHigh" + ab + module, "NGLimitPowerLow" + ab + module }, boxes, module))
+                    return;
             }
 
             this.Close();

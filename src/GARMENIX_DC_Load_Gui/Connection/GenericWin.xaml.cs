@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
@@ -27,6 +28,8 @@ namespace WelsaLix
             dmCmd = new DisplayClass.displayMethods();
 
             ZeroLED = "1"; ZeroVO = "10"; ZeroVD = "5"; ZeroRD = "50"; ZeroRR = "0";
+            // the instrument answers with a decimal point, the simulation keeps the values as typed
+            CultureInfo culture = (globalVar.iInterfaceBus > 0) ? CultureInfo.InvariantCulture : CultureInfo.CurrentCulture;
 
             string SelChannel = "";
             int iLocator;
@@ -175,7 +178,7 @@ namespace WelsaLix
             boxVO.TextWrapping = TextWrapping.NoWrap;
             string strVO;
             dmCmd.QueryNumberFormat(ZeroVO, out strVO);
-            boxVO.Text = double.Parse(ZeroVO).ToString(strVO);
+            boxVO.Text = double.Parse(ZeroVO, culture).ToString(strVO);
             boxVO.FontFamily = new FontFamily("Arial");
             boxVO.FontSize = 20;
             boxVO.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -220,7 +223,7 @@ namespace WelsaLix
             boxVD.Height = 30;
             boxVD.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(ZeroVD, out strVO);
-            boxVD.Text = double.Parse(ZeroVD).ToString(strVO);
+            boxVD.Text = double.Parse(ZeroVD, culture).ToString(strVO);
             boxVD.FontFamily = new FontFamily("Arial");
             boxVD.FontSize = 20;
             boxVD.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -265,7 +268,7 @@ namespace WelsaLix
             boxRD.Height = 30;
             boxRD.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(ZeroRD, out strVO);
-            boxRD.Text = double.Parse(ZeroRD).ToString(strVO);
+            boxRD.Text = double.Parse(ZeroRD, culture).ToString(strVO);
             boxRD.FontFamily = new FontFamily("Arial");
             boxRD.FontSize = 20;
             boxRD.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -310,7 +313,7 @@ namespace WelsaLix
             boxRR.Height = 30;
             boxRR.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(ZeroRR, out strVO);
-            boxRR.Text = double.Parse(ZeroRR).ToString(strVO);
+            boxRR.Text = double.Parse(ZeroRR, culture).ToString(strVO);
             boxRR.FontFamily = new FontFamily("Arial");
             boxRR.FontSize = 20;
             boxRR.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -433,6 +436,15 @@ namespace WelsaLix
             }
             else
             {
+                int iLedNo;
+                double dValue;
+                if (!int.TryParse(textboxLED.Text, out iLedNo))
+                {
+                    MessageBox.Show("Enter a whole number of LEDs", "Entry Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
+                foreach (string sName in new[] { valueVO, valueVD, valueRD })
+                    if (!PopupNumber(sName, out dValue)) return;
 
                 if (globalVar.iDisplayModule[iLocator] == 1)
                 {

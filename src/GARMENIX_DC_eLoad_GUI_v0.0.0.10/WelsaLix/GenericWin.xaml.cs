@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -127,7 +128,7 @@ namespace WelsaLix
             TxtPstar.Height = 30;
             TxtPstar.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(User_Pstar, out strFormat);
-            TxtPstar.Text = double.Parse(User_Pstar).ToString(strFormat);
+            TxtPstar.Text = double.Parse(User_Pstar, CultureInfo.InvariantCulture).ToString(strFormat);
             TxtPstar.FontFamily = new System.Windows.Media.FontFamily("Arial");
             TxtPstar.FontSize = 20;
             TxtPstar.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -175,7 +176,7 @@ namespace WelsaLix
             TxtPstep.Height = 30;
             TxtPstep.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(User_Pstep, out strFormat);
-            TxtPstep.Text = double.Parse(User_Pstep).ToString(strFormat);
+            TxtPstep.Text = double.Parse(User_Pstep, CultureInfo.InvariantCulture).ToString(strFormat);
             TxtPstep.FontFamily = new System.Windows.Media.FontFamily("Arial");
             TxtPstep.FontSize = 20;
             TxtPstep.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -224,7 +225,7 @@ namespace WelsaLix
             TxtPstop.TextWrapping = TextWrapping.NoWrap;
             TxtPstop.PreviewKeyDown += new KeyEventHandler(Win.TextBoxEnterPressed_PreviewKeyDown);
             dmCmd.QueryNumberFormat(User_Pstop, out strFormat);
-            TxtPstop.Text = double.Parse(User_Pstop).ToString(strFormat);
+            TxtPstop.Text = double.Parse(User_Pstop, CultureInfo.InvariantCulture).ToString(strFormat);
             TxtPstop.FontFamily = new System.Windows.Media.FontFamily("Arial");
             TxtPstop.FontSize = 20;
             TxtPstop.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -271,7 +272,7 @@ namespace WelsaLix
             TxtVolth.Height = 30;
             TxtVolth.TextWrapping = TextWrapping.NoWrap;
             dmCmd.QueryNumberFormat(User_VoltTh, out strFormat);
-            TxtVolth.Text = double.Parse(User_VoltTh).ToString(strFormat);
+            TxtVolth.Text = double.Parse(User_VoltTh, CultureInfo.InvariantCulture).ToString(strFormat);
             TxtVolth.FontFamily = new System.Windows.Media.FontFamily("Arial");
             TxtVolth.FontSize = 20;
             TxtVolth.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -392,8 +393,8 @@ namespace WelsaLix
 
             if (globalVar.iInterfaceBus > 0)
                 SendSettings(module, new[] { "OPP:START", "OPP:STEP", "OPP:STOP", "VTH" }, boxes);
-            else
-                SaveSettings("OppSettings" + module, new[] { "OppStart" + module, "OppStep" + module, "OppStop" + module, "OppVth" + module }, boxes, module);
+            else if (!SaveSettings("OppSettings" + module, new[] { "OppStart" + module, "OppStep" + module, "OppStop" + module, "OppVth" + module }, boxes, module))
+                return;
 
             this.Close();
         }

@@ -56,6 +56,10 @@ namespace WelsaLix
             TextBox txtAverage = (TextBox)this.FindName(sElementNameAverage);
             RadioButton rbtnOneMeasOpt = (RadioButton)this.FindName(sElementNameRbtnOneMeasOpt);
             string sTwoChanMeasOpt;
+            double dValue;
+
+            foreach (string sName in new[] { sElementNameLoadOn, sElementNameLoadOff, sElementNameMPPT, sElementNameAverage })
+                if (!PopupNumber(sName, out dValue)) return;
 
             if (iChanID == 1)
             {
@@ -176,11 +180,11 @@ namespace WelsaLix
 
             sSubKey = "ConfigModule" + sChanID;
               
-            // Save the values to the config module sub key
-            RegClass.registryCall.SaveSetting(sSubKey, "LoadOn", txtLoadOn.Text.ToString());
-            RegClass.registryCall.SaveSetting(sSubKey, "LoadOff", txtLoadOff.Text.ToString());
-            RegClass.registryCall.SaveSetting(sSubKey, "MPPT", txtMPPT.Text.ToString());
-            RegClass.registryCall.SaveSetting(sSubKey, "AVERAGE", txtAverage.Text.ToString());
+            // Save the values to the config module sub key (numbers with a decimal point, as the Query reads them)
+            RegClass.registryCall.SaveSetting(sSubKey, "LoadOn", wrCommand.ConvertCommaToDecimal(txtLoadOn.Text.ToString()));
+            RegClass.registryCall.SaveSetting(sSubKey, "LoadOff", wrCommand.ConvertCommaToDecimal(txtLoadOff.Text.ToString()));
+            RegClass.registryCall.SaveSetting(sSubKey, "MPPT", wrCommand.ConvertCommaToDecimal(txtMPPT.Text.ToString()));
+            RegClass.registryCall.SaveSetting(sSubKey, "AVERAGE", wrCommand.ConvertCommaToDecimal(txtAverage.Text.ToString()));
             RegClass.registryCall.SaveSetting(sSubKey, "POLAR", sPolar);
             RegClass.registryCall.SaveSetting(sSubKey, "SENSE", sSense);
             RegClass.registryCall.SaveSetting(sSubKey, "TwoChanMeasOpt", sTwoChanMeasOpt);

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System;
+using System.Globalization;
 using CommClass;
 using RegClass;
 using DisplayClass;
@@ -300,7 +301,7 @@ namespace WelsaLix
             
             // Get number format.
             dmCmd.QueryNumberFormat(load_on, out numFormat);
-            load_on_tb.Text = (double.Parse(load_on).ToString(numFormat));
+            load_on_tb.Text = (double.Parse(load_on, CultureInfo.InvariantCulture).ToString(numFormat));
             load_on_tb.FontFamily = new System.Windows.Media.FontFamily("Arial");
             load_on_tb.FontSize = 20;
             load_on_tb.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -346,7 +347,7 @@ namespace WelsaLix
             
             // Get number format.
             dmCmd.QueryNumberFormat(load_off, out numFormat);
-            load_off_tb.Text = (double.Parse(load_off).ToString(numFormat));
+            load_off_tb.Text = (double.Parse(load_off, CultureInfo.InvariantCulture).ToString(numFormat));
             load_off_tb.FontFamily = new System.Windows.Media.FontFamily("Arial");
             load_off_tb.FontSize = 20;
             load_off_tb.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -392,7 +393,7 @@ namespace WelsaLix
             
             // Get number format.
             dmCmd.QueryNumberFormat(mppt_val, out numFormat);
-            mppt_tb.Text = (double.Parse(mppt_val).ToString(numFormat));
+            mppt_tb.Text = (double.Parse(mppt_val, CultureInfo.InvariantCulture).ToString(numFormat));
 
             mppt_tb.FontFamily = new System.Windows.Media.FontFamily("Arial");
             mppt_tb.FontSize = 20;
@@ -438,7 +439,7 @@ namespace WelsaLix
             
             // Get number format.
             dmCmd.QueryNumberFormat(avg_val, out numFormat);
-            avg_tb.Text = (double.Parse(avg_val).ToString(numFormat));
+            avg_tb.Text = (double.Parse(avg_val, CultureInfo.InvariantCulture).ToString(numFormat));
             avg_tb.FontFamily = new System.Windows.Media.FontFamily("Arial");
             avg_tb.FontSize = 20;
             avg_tb.BorderThickness = new Thickness(0, 0, 0, 0);
