@@ -99,6 +99,7 @@ namespace WelsaLix
             try
             {
                for (ctrprgs = 0; ctrprgs < 16; ctrprgs++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ctrprgs]).Step;                  
+               globalVar.sSeqTotalStep = ctrprgs.ToString();
             }      
             catch(Exception ex)
             {
@@ -196,7 +197,7 @@ namespace WelsaLix
                 globalVar.dAutoSeqExeTime = 0;
                 try
                 {
-                    using (FileStream FileObj = new FileStream(fullPath, FileMode.Open))
+                    using (FileStream FileObj = new FileStream(fullPath, FileMode.Open, FileAccess.Read))
                     using (StreamReader stm = new StreamReader(FileObj))
                     {
                         ixStep = 1; // start from sequence1            
@@ -312,6 +313,7 @@ namespace WelsaLix
             try
             {
                 for (ixntFlex = 0; ixntFlex < 16; ixntFlex++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ixntFlex]).Step;
+                globalVar.sSeqTotalStep = ixntFlex.ToString();
             }
             catch (Exception ex)
             {
@@ -416,6 +418,7 @@ namespace WelsaLix
             try
             {
                 for (ctrprgs = 0; ctrprgs < 16; ctrprgs++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ctrprgs]).Step;
+                globalVar.sSeqTotalStep = ctrprgs.ToString();
             }
             catch (Exception ex)
             {
@@ -436,11 +439,11 @@ namespace WelsaLix
                 {
 
                     globalVar.sSeqFilePath = dlg.FileName;
+                    txtAutoSeqFilePath.Text = globalVar.sSeqFilePath;
                     txtAutoSeqFilePath.CaretIndex = txtAutoSeqFilePath.Text.Length;
 
                     var rect = txtAutoSeqFilePath.GetRectFromCharacterIndex(txtAutoSeqFilePath.CaretIndex);
                     txtAutoSeqFilePath.ScrollToHorizontalOffset(rect.Right);
-                    txtAutoSeqFilePath.Text = globalVar.sSeqFilePath;
 
                     FileStream FileWriteObj = new FileStream(globalVar.sSeqFilePath, FileMode.Create, FileAccess.Write);
                     seqFileWriteObj = new StreamWriter(FileWriteObj);

@@ -590,6 +590,7 @@ namespace WelsaLix
                     WebRequest checkSite = System.Net.WebRequest.Create(xmlLocation);
                     checkSite.Timeout = 3000;
                     WebResponse chkResponse = checkSite.GetResponse();
+                    chkResponse.Close();
 
                     textReader = new XmlTextReader(xmlLocation);
                     textReader.DtdProcessing = DtdProcessing.Ignore;
@@ -851,7 +852,7 @@ namespace WelsaLix
                 globalVar.iInterfaceBus = 1;
                 // Reading selected port from the combo box
                 globalVar.sInput = comboBoxPort.Text;
-                globalVar.sPORT = globalVar.sInput.Remove(globalVar.sInput.IndexOf(')')).Substring(globalVar.sInput.IndexOf('(') + 1);
+                globalVar.sPORT = (globalVar.sInput.IndexOf(')') > -1) ? globalVar.sInput.Remove(globalVar.sInput.IndexOf(')')).Substring(globalVar.sInput.IndexOf('(') + 1) : globalVar.sInput;
 
                 // Reading the baud rate for desired port
                 globalVar.sPortName = globalVar.sPORT;
@@ -863,7 +864,10 @@ namespace WelsaLix
                 globalVar.iRegBaudRate = comboBoxbaudRate.SelectedIndex;
 
                 if (!globalVar.bPortOpen)
+                {
+                    Mouse.OverrideCursor = null;
                     return;
+                }
             }
             else if (interface2.IsChecked == true)
             {
@@ -958,7 +962,7 @@ namespace WelsaLix
                     wrCommand.CloseConnection(0);
                 }
             }
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         private void LoadSimSettings()
@@ -1285,7 +1289,7 @@ namespace WelsaLix
                 globalVar.iRegInterfaceBus = 2;
                 comboBoxID.SelectedIndex = Int32.Parse(globalVar.sGpibDevice);
                 comboBoxPA.SelectedIndex = Int32.Parse(globalVar.sGpibPaddress) - 1;
-                comboBoxSA.SelectedIndex = Int32.Parse(globalVar.sGpibSaddress);
+                comboBoxSA.SelectedIndex = Math.Max(0, Int32.Parse(globalVar.sGpibSaddress) - 95);   // "None" (0), then 96..124
             }
             else if (bus == 3)
             {

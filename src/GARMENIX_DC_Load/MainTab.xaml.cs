@@ -227,6 +227,14 @@ namespace WelsaLix
                         rLevelModuleB = wrCommand.QueryData(0, "LEV?\n");
                         rLoadModuleB = wrCommand.QueryData(0, "LOAD?\n");
                         rPresetModuleB = wrCommand.QueryData(0, "PRES?\n");
+                        // the panel shows the selected channel
+                        bool bChanA = globalVar.iChannelSelected[slot] == 1;
+                        rModeModule = bChanA ? rModeModuleA : rModeModuleB;
+                        rDynModule = bChanA ? rDynModuleA : rDynModuleB;
+                        rRangeModule = bChanA ? rRangeModuleA : rRangeModuleB;
+                        rLevelModule = bChanA ? rLevelModuleA : rLevelModuleB;
+                        rLoadModule = bChanA ? rLoadModuleA : rLoadModuleB;
+                        rPresetModule = bChanA ? rPresetModuleA : rPresetModuleB;
                     }
                  }
                  else

@@ -12,11 +12,10 @@ namespace GeneralClass
             StreamReader sr = null;
           
 
-            aFile = new FileStream(filePath, FileMode.Open);
-            sr = new StreamReader(aFile);
-
             try
             {
+                aFile = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                sr = new StreamReader(aFile);
                 string strLine;
 
                 while (true)

@@ -94,7 +94,7 @@ namespace WelsaLix
             for (int i = 1; i < 5; i++) UpdateMainFrame(i);
             toggleAllLoadState(false);
 
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
 

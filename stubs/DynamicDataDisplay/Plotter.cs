@@ -1,6 +1,8 @@
 // Stand-in for DynamicDataDisplay's plotter, titles and line graph (Microsoft Research's chart library,
 // not served by any package registry). A plain stand-in for the renderer: the controls draw nothing,
-// the line graph only keeps what it is given. Only the members that WelsaLix calls are here.
+// the plotter only keeps its axis and titles, the line graph only keeps what it is given. Only the members that WelsaLix calls are here.
+using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
@@ -11,8 +13,17 @@ namespace Microsoft.Research.DynamicDataDisplay
     {
     }
 
+    // keeps its axis and its titles; it draws nothing
     public class ChartPlotter : Plotter2D
     {
+        private readonly Collection<UIElement> children = new Collection<UIElement>();
+
+        public Control HorizontalAxis { get; set; }
+
+        public Collection<UIElement> Children
+        {
+            get { return children; }
+        }
     }
 
     public class Header : ContentControl

@@ -188,7 +188,7 @@ namespace WelsaLix
                                             else
                                             {
                                                 measPower = double.Parse(globalVar.sSimCPSetPowerLr[iChanNumber]) + double.Parse(globalVar.sSimCPSetPowerLr[iChanNumber]) * rnd.Next(1, 5) / 1000.0;
-                                                dmCmd.QueryNumberFormat(measCurrent.ToString(), out strFormat);
+                                                dmCmd.QueryNumberFormat(measPower.ToString(), out strFormat);
                                                 globalVar.sSimMeasPower[iChanNumber] = measPower.ToString(strFormat);
 
                                                 setVoltage = globalVar.dSimPolarity[iChanNumber] * (double.Parse(globalVar.sSimSetPsVolt[iChanNumber]) + double.Parse(globalVar.sSimSetPsVolt[iChanNumber]) * rnd.Next(1, 5) / 1000.0);
@@ -662,7 +662,7 @@ namespace WelsaLix
                                         else
                                         {
                                             measCurrentA = globalVar.dSimPolarityA[iChanNumber] * double.Parse(globalVar.sSimCCSetCurrLrA[iChanNumber]) + double.Parse(globalVar.sSimCCSetCurrLrA[iChanNumber]) * rnd.Next(1, 5) / 1000.0;
-                                            dmCmd.QueryNumberFormat(measPowerA.ToString(), out strFormat);
+                                            dmCmd.QueryNumberFormat(measCurrentA.ToString(), out strFormat);
                                             globalVar.sSimMeasCurrA[iChanNumber] = measCurrentA.ToString(strFormat);
 
                                             if (double.Parse(globalVar.sSimCCSetCurrLrA[iChanNumber]) > double.Parse(globalVar.sSimSetPsCurrA[iChanNumber]))
@@ -1314,6 +1314,7 @@ namespace WelsaLix
                     {
                         if (globalVar.bLdIsButtonPressedA[iChanNumber]) SetChartingState(iChanNumber, true);
                         if (globalVar.bLdIsButtonPressedB[iChanNumber]) SetChartingState(iChanNumber, true);
+                        if (!globalVar.bLdIsButtonPressedA[iChanNumber] && !globalVar.bLdIsButtonPressedB[iChanNumber]) SetChartingState(iChanNumber, false);
                     }
 
                     UpdateMainFrame(iChanNumber);

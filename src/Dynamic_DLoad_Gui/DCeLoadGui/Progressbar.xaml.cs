@@ -84,7 +84,11 @@ namespace WelsaLix
                 Task animationTask = new Task(StartProgressBar);
                 animationTask.RunSynchronously();
 
-                heavyTask.ContinueWith((t) => FinalThreadDoWOrk(), uiScheduler);
+                heavyTask.ContinueWith((t) =>
+                {
+                    try { FinalThreadDoWOrk(); }
+                    catch (Exception err) { MessageBox.Show(err.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error); }
+                }, uiScheduler);
 
             }
             catch (Exception err)

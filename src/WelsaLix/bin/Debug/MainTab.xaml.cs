@@ -155,6 +155,7 @@ namespace WelsaLix
                 if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE" && globalVar.sModelStr[j] != "")
                 {
                     iModuleEntry ++;    
+                    globalVar.sModuleDesc = "NULL";     // each module's own description, or the warning below
                     if (iModuleEntry == globalVar.iModuleCount) bLoadModuleSelected = true; // last module 
                     // assume if query not done here, it is done at MyView constructor previously
                     if (globalVar.iModelSeries == 4)  // 41L, query model description 
@@ -1046,7 +1047,7 @@ namespace WelsaLix
                     tabMeasData4.Visibility = Visibility.Collapsed;
                     for (int j = 1; j < 5; j++)
                     {
-                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE")
+                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE" && globalVar.sModelStr[j] != "")
                         {
                             if (j == 1)
                             {                              
@@ -1099,7 +1100,7 @@ namespace WelsaLix
                     tabMeasData4.Visibility = Visibility.Collapsed;                  
                     for (int j = 1; j < 5; j++)
                     {
-                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE")
+                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE" && globalVar.sModelStr[j] != "")
                         {
                             if (j == 1)
                             {                                
@@ -1238,7 +1239,7 @@ namespace WelsaLix
                     tabMeasData1.Visibility = Visibility.Collapsed;
                     for (int j = 1; j < 5; j++)
                     {
-                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE")
+                        if (globalVar.sModelStr[j] != "NULL" && globalVar.sModelStr[j] != "NONE" && globalVar.sModelStr[j] != "")
                         {
                             if (j == 1)
                             {

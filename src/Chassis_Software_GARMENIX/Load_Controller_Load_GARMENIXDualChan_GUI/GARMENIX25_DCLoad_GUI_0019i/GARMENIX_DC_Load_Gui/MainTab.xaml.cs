@@ -424,7 +424,13 @@ namespace WelsaLix {
         // a chart and its log grids (p = "", "o", "t") as direct children of the tab's grid
         void LayoutChart(string p, int n, Grid parent, int row, int column) {
             Grid chart = Field<Grid>(p + "chartDisplay" + n);
-            chart.Children.Add(E(p + "plotter" + n));
+            ChartPlotter plotter = Field<ChartPlotter>(p + "plotter" + n);
+            chart.Children.Add(plotter);
+            plotter.HorizontalAxis = Field<HorizontalDateTimeAxis>(p + "dateAxis" + n);
+            Field<Header>(p + "headerTitile" + n).Content = "Module " + n; Field<HorizontalAxisTitle>(p + "hAxisContent" + n).Content = "Time";
+            Field<VerticalAxisTitle>(p + "voltageLegend" + n).Content = "Voltage (V)"; Field<VerticalAxisTitle>(p + "currentLegend" + n).Content = "Current (A)";
+            Field<VerticalAxisTitle>(p + "powerLegend" + n).Content = "Power (W)";
+            foreach (string part in new[] { "headerTitile", "voltageLegend", "currentLegend", "powerLegend", "hAxisContent" }) plotter.Children.Add(E(p + part + n));
             Place(parent, chart, row, column);
             foreach (string key in new[] { n.ToString(), n + "A", n + "B" }) {
                 Grid log = Field<Grid>(p + "dataLogGrid" + (key.Length == 1 ? "S" : "D") + key);

@@ -66,6 +66,7 @@ namespace WelsaLix
                         globalVar.bPsIsButtonPressed[i] = false;
                         globalVar.bPsValueIsBeingSet[i] = false;
                         globalVar.bBlinkingSet[i] = false;
+                        StopBlink(i, blinkingDisplay1);
                         //change power button colors to ORANGE and WHITE (default condition)
                         btnPreset1.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                         btnPreset1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -113,6 +114,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedA[i] = false;
                             globalVar.bPsValueIsBeingSetA[i] = false;
                             globalVar.bBlinkingSetA[i] = false;
+                            StopBlink(i, blinkingDisplay1);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset1.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -159,6 +161,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedB[i] = false;
                             globalVar.bPsValueIsBeingSetB[i] = false;
                             globalVar.bBlinkingSetB[i] = false;
+                            StopBlink(i, blinkingDisplay1);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset1.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -208,6 +211,7 @@ namespace WelsaLix
                         globalVar.bPsIsButtonPressed[i] = false;
                         globalVar.bPsValueIsBeingSet[i] = false;
                         globalVar.bBlinkingSet[i] = false;
+                        StopBlink(i, blinkingDisplay2);
                         //change power button colors to ORANGE and WHITE (default condition)
                         btnPreset2.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                         btnPreset2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -255,6 +259,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedA[i] = false;
                             globalVar.bPsValueIsBeingSetA[i] = false;
                             globalVar.bBlinkingSetA[i] = false;
+                            StopBlink(i, blinkingDisplay2);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset2.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -301,6 +306,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedB[i] = false;
                             globalVar.bPsValueIsBeingSetB[i] = false;
                             globalVar.bBlinkingSetB[i] = false;
+                            StopBlink(i, blinkingDisplay2);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset2.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -349,6 +355,7 @@ namespace WelsaLix
                         globalVar.bPsIsButtonPressed[i] = false;
                         globalVar.bPsValueIsBeingSet[i] = false;
                         globalVar.bBlinkingSet[i] = false;
+                        StopBlink(i, blinkingDisplay3);
                         //change power button colors to ORANGE and WHITE (default condition)
                         btnPreset3.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                         btnPreset3.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -395,6 +402,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedA[i] = false;
                             globalVar.bPsValueIsBeingSetA[i] = false;
                             globalVar.bBlinkingSetA[i] = false;
+                            StopBlink(i, blinkingDisplay3);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset3.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset3.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -441,6 +449,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedB[i] = false;
                             globalVar.bPsValueIsBeingSetB[i] = false;
                             globalVar.bBlinkingSetB[i] = false;
+                            StopBlink(i, blinkingDisplay3);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset3.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset3.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -489,6 +498,7 @@ namespace WelsaLix
                         globalVar.bPsIsButtonPressed[i] = false;
                         globalVar.bPsValueIsBeingSet[i] = false;
                         globalVar.bBlinkingSet[i] = false;
+                        StopBlink(i, blinkingDisplay4);
                         //change power button colors to ORANGE and WHITE (default condition)
                         btnPreset4.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                         btnPreset4.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -535,6 +545,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedA[i] = false;
                             globalVar.bPsValueIsBeingSetA[i] = false;
                             globalVar.bBlinkingSetA[i] = false;
+                            StopBlink(i, blinkingDisplay4);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset4.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset4.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -581,6 +592,7 @@ namespace WelsaLix
                             globalVar.bPsIsButtonPressedB[i] = false;
                             globalVar.bPsValueIsBeingSetB[i] = false;
                             globalVar.bBlinkingSetB[i] = false;
+                            StopBlink(i, blinkingDisplay4);
                             //change power button colors to ORANGE and WHITE (default condition)
                             btnPreset4.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffa500"));
                             btnPreset4.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff"));
@@ -633,6 +645,13 @@ namespace WelsaLix
                 if (bOn) tBox.Background = ColorBrush("#ffff00");
                 else tBox.ClearValue(Control.BackgroundProperty);
             }
+        }
+
+        // a channel's PRESET is set: its box is cleared at once, and the module's timer runs on while another channel blinks
+        private void StopBlink(int iChan, System.Windows.Threading.DispatcherTimer timer)
+        {
+            ShowBlink(iChan);
+            if (globalVar.bBlinkingSet[iChan] || globalVar.bBlinkingSetA[iChan] || globalVar.bBlinkingSetB[iChan]) timer.Start();
         }
 
         private void blinkingDisplay1_Tick(object sender, EventArgs e) { BlinkTick(1, blinkingDisplay1); }
