@@ -75,8 +75,7 @@ namespace RegClass
         public void getRegResolution(string queryChan)
         {
             //Get the DUT number based on the Query Chan
-            string DUt = queryChan.Replace("A", "").Replace("B", "");
-            int iDutNum = int.Parse(DUt);
+            int iDutNum = int.Parse(queryChan.Replace("A", "").Replace("B", ""));
 
             //Read all registry 
             string sReg;
@@ -88,8 +87,8 @@ namespace RegClass
                 globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                 regName = "dCRresolution" + queryChan;
-                string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
+                string dResistRes = registryCall.GetSetting(sReg, regName, "100");
+                globalVar.dCRresolution[iDutNum] = double.Parse(dResistRes, CultureInfo.InvariantCulture);
 
                 regName = "dCVresolution" + queryChan;
                 string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");
@@ -108,8 +107,8 @@ namespace RegClass
                     globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                     regName = "dCRresolutionA" + queryChan;
-                    string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
+                    string dResistRes = registryCall.GetSetting(sReg, regName, "100");
+                    globalVar.dCRresolution[iDutNum] = double.Parse(dResistRes, CultureInfo.InvariantCulture);
 
                     regName = "dCVresolutionA" + queryChan;
                     string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");
@@ -126,8 +125,8 @@ namespace RegClass
                     globalVar.dCCresolution[iDutNum] = double.Parse(dCurrRes, CultureInfo.InvariantCulture);
 
                     regName = "dCRresolutionB" + queryChan;
-                    string dConductRes = registryCall.GetSetting(sReg, regName, "100");
-                    globalVar.dCRresolution[iDutNum] = double.Parse(dConductRes, CultureInfo.InvariantCulture);
+                    string dResistRes = registryCall.GetSetting(sReg, regName, "100");
+                    globalVar.dCRresolution[iDutNum] = double.Parse(dResistRes, CultureInfo.InvariantCulture);
 
                     regName = "dCVresolutionB" + queryChan;
                     string dVoltRes = registryCall.GetSetting(sReg, regName, "5.00");

@@ -31,8 +31,7 @@ namespace BusClass
         public string ErrorQuery()
         {
             ioCmd = new CommClass.procCommands();
-            string Err = ioCmd.QueryData(0, "ERR?\n");
-            return Err;
+            return ioCmd.QueryData(0, "ERR?\n");
         }
 
         public string ReportError(string err)
@@ -499,16 +498,16 @@ namespace BusClass
 
         public string ConvertCommaToDecimal(string CommaNumber)
         {
-            double R1;
+            double dValue;
             string sysCulture = System.Threading.Thread.CurrentThread.CurrentCulture.Name;
 
             System.Globalization.CultureInfo ciCurr = new System.Globalization.CultureInfo(sysCulture);
 
             System.Globalization.CultureInfo ciNew = new System.Globalization.CultureInfo("en-US");
 
-            double.TryParse(CommaNumber, System.Globalization.NumberStyles.Float, ciCurr, out R1);
+            double.TryParse(CommaNumber, System.Globalization.NumberStyles.Float, ciCurr, out dValue);
 
-            return R1.ToString(ciNew);
+            return dValue.ToString(ciNew);
         }
 
         public string GetCurrentState(string module, string currMode)
@@ -516,7 +515,7 @@ namespace BusClass
             string SetValue = "";
             string SetState;
             string sNumFormat;
-            double d1 = 0;
+            double dValue = 0;
 
             ioCmd = new CommClass.procCommands();
 
@@ -718,9 +717,9 @@ namespace BusClass
 
                 dmCmd.QueryNumberFormat(SetValue, out sNumFormat);
 
-                d1 = double.Parse(SetValue, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.NumberFormatInfo.InvariantInfo);
+                dValue = double.Parse(SetValue, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.NumberFormatInfo.InvariantInfo);
 
-                SetValue = d1.ToString(sNumFormat);
+                SetValue = dValue.ToString(sNumFormat);
 
             }
 

@@ -63,7 +63,7 @@ namespace CommClass
             return s.Replace("\\n", "\n").Replace("\\r", "\r");
         }
 
-        private string InsertCommonEscapeSequences(string s)
+        private string RemoveLineEndsAndPlus(string s)
         {
             return s.Replace("\n", "").Replace("\r", "").Replace("+","");
         }
@@ -95,9 +95,6 @@ namespace CommClass
             }
         }
 
-//------------------------ DEFINE VARIABLES ------------------------//
-        private BusClass.busMethods bmCmd { get; set; }
-
         public string ConvertCommaToDecimal(string CommaNumber)
         {
             double dbNum;      
@@ -117,7 +114,6 @@ namespace CommClass
         public string WriteData(int handle, string cmd)
         {
             string sValue = "00";
-            bmCmd = new BusClass.busMethods();
             try
             {
                 bool Ndigit = cmd.Any(x => char.IsDigit(x));
@@ -183,7 +179,7 @@ namespace CommClass
                 else if (WelsaLix.globalVar.iInterfaceBus == 2)
                 {
                     device[handle].Write(ReplaceCommonEscapeSequences(cmd));
-                    sInput = InsertCommonEscapeSequences(device[handle].ReadString());
+                    sInput = RemoveLineEndsAndPlus(device[handle].ReadString());
 				}
                 else if (WelsaLix.globalVar.iInterfaceBus == 3)
                 {
@@ -228,7 +224,7 @@ namespace CommClass
                 }
                 else if (WelsaLix.globalVar.iInterfaceBus == 2)
                 {
-                    sInput = InsertCommonEscapeSequences(device[handle].ReadString());
+                    sInput = RemoveLineEndsAndPlus(device[handle].ReadString());
                 }
                 else if (WelsaLix.globalVar.iInterfaceBus == 3)
                 {

@@ -59,10 +59,7 @@ namespace DisplayClass
                 string[] newWord;
 
                 if (input.IndexOf("-") > -1)
-                {
-                    string[] newWord1 = input.Split('-');
-                    newWord = newWord1[1].Split('.');
-                }
+                    newWord = input.Split('-')[1].Split('.');
                 else
                     newWord = input.Split('.');
 
