@@ -14,8 +14,8 @@ namespace WelsaLix
         {
 
 
-            var Comex = e.Exception as System.Runtime.InteropServices.COMException;
-            if (Comex != null && Comex.ErrorCode == -2147221040)
+            var comException = e.Exception as System.Runtime.InteropServices.COMException;
+            if (comException != null && comException.ErrorCode == -2147221040)
                 e.Handled = true;
         }
 
@@ -27,7 +27,7 @@ namespace WelsaLix
             SplashScreen splashScreen = new SplashScreen("images/dcsplash.png");
             splashScreen.Show(true);
             //Start Program
-            App app = new WelsaLix.App();
+            App app = new App();
             app.InitializeComponent();
             app.Run();
         }

@@ -95,15 +95,15 @@ namespace WelsaLix
         #region Close Buttom Clicked
         private void btn_closeWindow_Click(object sender, RoutedEventArgs e)
         {
-            int ctrprgs=0;
+            int iRowCount=0;
             try
             {
-               for (ctrprgs = 0; ctrprgs < 16; ctrprgs++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ctrprgs]).Step;                  
-               globalVar.sSeqTotalStep = ctrprgs.ToString();
+               for (iRowCount = 0; iRowCount < 16; iRowCount++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[iRowCount]).Step;                  
+               globalVar.sSeqTotalStep = iRowCount.ToString();
             }      
             catch(Exception ex)
             {
-                globalVar.sSeqTotalStep= ctrprgs.ToString();
+                globalVar.sSeqTotalStep= iRowCount.ToString();
             }
            
             globalVar.sSeqNum = Convert.ToString(comboSeqNumber.SelectedIndex + 1);
@@ -306,18 +306,18 @@ namespace WelsaLix
         private int RunAutoSequence()                         // Execute AutoSequence
         {
             string sstep, sbank, sstate, st1, st2;
-            int ixntFlex,ixlm;
+            int iRowCount,iRow;
             globalVar.dAutoSeqExeTime = 0; 
 
-            ixntFlex = 0;
+            iRowCount = 0;
             try
             {
-                for (ixntFlex = 0; ixntFlex < 16; ixntFlex++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ixntFlex]).Step;
-                globalVar.sSeqTotalStep = ixntFlex.ToString();
+                for (iRowCount = 0; iRowCount < 16; iRowCount++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[iRowCount]).Step;
+                globalVar.sSeqTotalStep = iRowCount.ToString();
             }
             catch (Exception ex)
             {
-                globalVar.sSeqTotalStep = ixntFlex.ToString();
+                globalVar.sSeqTotalStep = iRowCount.ToString();
             }
 
             try
@@ -330,13 +330,13 @@ namespace WelsaLix
                 slineCmd += globalVar.sSeqTotalStep;
                 wrCommand.WriteData(0, slineCmd + "\n");
 
-                for (ixlm = 0; ixlm < ixntFlex; ixlm++)
+                for (iRow = 0; iRow < iRowCount; iRow++)
                 {
-                        sstep= ((Params)dataGridAutoSeq.Items[ixlm]).Step;
-                        sbank= ((Params)dataGridAutoSeq.Items[ixlm]).Bank;
-                        sstate= ((Params)dataGridAutoSeq.Items[ixlm]).State;
-                        st1= ((Params)dataGridAutoSeq.Items[ixlm]).T1__second;
-                        st2= ((Params)dataGridAutoSeq.Items[ixlm]).T2__second;
+                        sstep= ((Params)dataGridAutoSeq.Items[iRow]).Step;
+                        sbank= ((Params)dataGridAutoSeq.Items[iRow]).Bank;
+                        sstate= ((Params)dataGridAutoSeq.Items[iRow]).State;
+                        st1= ((Params)dataGridAutoSeq.Items[iRow]).T1__second;
+                        st2= ((Params)dataGridAutoSeq.Items[iRow]).T2__second;
 
                         slineCmd = "STEP ";
                         slineCmd += sstep;
@@ -413,16 +413,16 @@ namespace WelsaLix
         #region Save To File
         private void saveSeqToFile_Click(object sender, RoutedEventArgs e)
         {
-            int ctrprgs = 0;
+            int iRowCount = 0;
 
             try
             {
-                for (ctrprgs = 0; ctrprgs < 16; ctrprgs++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[ctrprgs]).Step;
-                globalVar.sSeqTotalStep = ctrprgs.ToString();
+                for (iRowCount = 0; iRowCount < 16; iRowCount++) globalVar.sSeqTotalStep = ((Params)dataGridAutoSeq.Items[iRowCount]).Step;
+                globalVar.sSeqTotalStep = iRowCount.ToString();
             }
             catch (Exception ex)
             {
-                globalVar.sSeqTotalStep = ctrprgs.ToString();
+                globalVar.sSeqTotalStep = iRowCount.ToString();
             }
             try
             {
@@ -450,52 +450,52 @@ namespace WelsaLix
                     globalVar.bSeqFileCreated = true;
                     seqFileWriteObj.BaseStream.Seek(0, SeekOrigin.End);
 
-                    string str1 = "FILE ";
-                    str1 += comboSeqNumber.Text;
-                    seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                    string slineCmd = "FILE ";
+                    slineCmd += comboSeqNumber.Text;
+                    seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
 
-                    str1 = "TOTSTEP ";
-                    str1 += globalVar.sSeqTotalStep;
-                    seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                    slineCmd = "TOTSTEP ";
+                    slineCmd += globalVar.sSeqTotalStep;
+                    seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
 
-                    for (int ctr = 0; ctr < ctrprgs; ctr++)
+                    for (int ctr = 0; ctr < iRowCount; ctr++)
                     {
                         cmdstep = ((Params)dataGridAutoSeq.Items[ctr]).Step;
                         cmdbank = ((Params)dataGridAutoSeq.Items[ctr]).Bank;
                         cmdstate = ((Params)dataGridAutoSeq.Items[ctr]).State;
                         cmdT1 = ((Params)dataGridAutoSeq.Items[ctr]).T1__second;
                         cmdT2 = ((Params)dataGridAutoSeq.Items[ctr]).T2__second;
-                        str1 = "STEP ";
-                        str1 += cmdstep;
-                        seqFileWriteObj.Write(str1 + "\r\n");       // Write to stream
+                        slineCmd = "STEP ";
+                        slineCmd += cmdstep;
+                        seqFileWriteObj.Write(slineCmd + "\r\n");       // Write to stream
 
                         string BankState = cmdstate + "," + cmdbank;
-                        str1 = "SB ";
-                        str1 += BankState;
-                        seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                        slineCmd = "SB ";
+                        slineCmd += BankState;
+                        seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
 
-                        str1 = "T1 ";
-                        str1 += cmdT1;
-                        seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                        slineCmd = "T1 ";
+                        slineCmd += cmdT1;
+                        seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
 
-                        str1 = "T2 ";
-                        str1 += cmdT2;
-                        seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                        slineCmd = "T2 ";
+                        slineCmd += cmdT2;
+                        seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
                     }
                     if ((bool)chkRepeat.IsChecked)
                     {
-                        str1 = "REPEAT ";
-                        str1 += txtRepeat.Text;
-                        seqFileWriteObj.Write(str1 + "\r\n");    //Write to stream
+                        slineCmd = "REPEAT ";
+                        slineCmd += txtRepeat.Text;
+                        seqFileWriteObj.Write(slineCmd + "\r\n");    //Write to stream
                     }
                     else
                         seqFileWriteObj.Write("REPEAT 0\r\n");    //Write to stream
 
                     seqFileWriteObj.Write("SAVE\r\n");           //Must Send Save Command or else there will be no changes
 
-                    str1 = "RUN F";
-                    str1 += comboSeqNumber.Text;
-                    seqFileWriteObj.Write(str1 + "\r\n");        //Write to stream
+                    slineCmd = "RUN F";
+                    slineCmd += comboSeqNumber.Text;
+                    seqFileWriteObj.Write(slineCmd + "\r\n");        //Write to stream
 
                     seqFileWriteObj.Flush();
                 }

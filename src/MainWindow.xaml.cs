@@ -115,43 +115,43 @@ namespace WelsaLix
                 globalVar.sSimCPSetPowerLrB[i] = RegClass.registryCall.GetSetting(subKey, skeyCpLrB, "0000.0");
 
 
-                string skey = "sSimLEDno" + i.ToString();
-                globalVar.sSimLEDno[i] = RegClass.registryCall.GetSetting(subKey, skey, "1");
+                string skeyNo = "sSimLEDno" + i.ToString();
+                globalVar.sSimLEDno[i] = RegClass.registryCall.GetSetting(subKey, skeyNo, "1");
 
-                string skey0 = "sSimLEDvo" + i.ToString();
-                globalVar.sSimLEDvo[i] = RegClass.registryCall.GetSetting(subKey, skey0, "3.5");
+                string skeyVo = "sSimLEDvo" + i.ToString();
+                globalVar.sSimLEDvo[i] = RegClass.registryCall.GetSetting(subKey, skeyVo, "3.5");
 
-                string skey1 = "sSimLEDvd" + i.ToString();
-                globalVar.sSimLEDvd[i] = RegClass.registryCall.GetSetting(subKey, skey1, "2.8");
+                string skeyVd = "sSimLEDvd" + i.ToString();
+                globalVar.sSimLEDvd[i] = RegClass.registryCall.GetSetting(subKey, skeyVd, "2.8");
 
-                string skey2 = "sSimLEDrd" + i.ToString();
-                globalVar.sSimLEDrd[i] = RegClass.registryCall.GetSetting(subKey, skey2, "1.0");
-
-
-                string skeyA = "sSimLEDnoA" + i.ToString();
-                globalVar.sSimLEDnoA[i] = RegClass.registryCall.GetSetting(subKey, skeyA, "1");
-
-                string skey0A = "sSimLEDvoA" + i.ToString();
-                globalVar.sSimLEDvoA[i] = RegClass.registryCall.GetSetting(subKey, skey0A, "3.5");
-
-                string skey1A = "sSimLEDvdA" + i.ToString();
-                globalVar.sSimLEDvdA[i] = RegClass.registryCall.GetSetting(subKey, skey1A, "2.8");
-
-                string skey2A = "sSimLEDrdA" + i.ToString();
-                globalVar.sSimLEDrdA[i] = RegClass.registryCall.GetSetting(subKey, skey2A, "1.0");
+                string skeyRd = "sSimLEDrd" + i.ToString();
+                globalVar.sSimLEDrd[i] = RegClass.registryCall.GetSetting(subKey, skeyRd, "1.0");
 
 
-                string skeyB = "sSimLEDnoB" + i.ToString();
-                globalVar.sSimLEDnoB[i] = RegClass.registryCall.GetSetting(subKey, skeyB, "1");
+                string skeyNoA = "sSimLEDnoA" + i.ToString();
+                globalVar.sSimLEDnoA[i] = RegClass.registryCall.GetSetting(subKey, skeyNoA, "1");
 
-                string skey0B = "sSimLEDvoB" + i.ToString();
-                globalVar.sSimLEDvoB[i] = RegClass.registryCall.GetSetting(subKey, skey0B, "3.5");
+                string skeyVoA = "sSimLEDvoA" + i.ToString();
+                globalVar.sSimLEDvoA[i] = RegClass.registryCall.GetSetting(subKey, skeyVoA, "3.5");
 
-                string skey1B = "sSimLEDvdB" + i.ToString();
-                globalVar.sSimLEDvdB[i] = RegClass.registryCall.GetSetting(subKey, skey1B, "2.8");
+                string skeyVdA = "sSimLEDvdA" + i.ToString();
+                globalVar.sSimLEDvdA[i] = RegClass.registryCall.GetSetting(subKey, skeyVdA, "2.8");
 
-                string skey2B = "sSimLEDrdB" + i.ToString();
-                globalVar.sSimLEDrdB[i] = RegClass.registryCall.GetSetting(subKey, skey2B, "1.0");
+                string skeyRdA = "sSimLEDrdA" + i.ToString();
+                globalVar.sSimLEDrdA[i] = RegClass.registryCall.GetSetting(subKey, skeyRdA, "1.0");
+
+
+                string skeyNoB = "sSimLEDnoB" + i.ToString();
+                globalVar.sSimLEDnoB[i] = RegClass.registryCall.GetSetting(subKey, skeyNoB, "1");
+
+                string skeyVoB = "sSimLEDvoB" + i.ToString();
+                globalVar.sSimLEDvoB[i] = RegClass.registryCall.GetSetting(subKey, skeyVoB, "3.5");
+
+                string skeyVdB = "sSimLEDvdB" + i.ToString();
+                globalVar.sSimLEDvdB[i] = RegClass.registryCall.GetSetting(subKey, skeyVdB, "2.8");
+
+                string skeyRdB = "sSimLEDrdB" + i.ToString();
+                globalVar.sSimLEDrdB[i] = RegClass.registryCall.GetSetting(subKey, skeyRdB, "1.0");
 
                 string cfgKey = "ConfigModule" + i.ToString();
                 string cfgPolarity = RegClass.registryCall.GetSetting(cfgKey, "POLAR", "POS");   
@@ -165,20 +165,20 @@ namespace WelsaLix
                 string cfgPolarityB = RegClass.registryCall.GetSetting(cfgKeyB, "POLAR", "POS");
                 globalVar.dSimPolarityB[i] = cfgPolarityB == "POS" ? 1 : -1;
 
-                globalVar.sSimLEDno[i] = globalVar.sSimLEDno[i].ToString() == "null" ? "1" : globalVar.sSimLEDno[i].ToString();
-                globalVar.sSimLEDvo[i] = globalVar.sSimLEDvo[i].ToString() == "null" ? "1" : globalVar.sSimLEDvo[i].ToString();
-                globalVar.sSimLEDvd[i] = globalVar.sSimLEDvd[i].ToString() == "null" ? "1" : globalVar.sSimLEDvd[i].ToString();
-                globalVar.sSimLEDrd[i] = globalVar.sSimLEDrd[i].ToString() == "null" ? "1" : globalVar.sSimLEDrd[i].ToString();
+                globalVar.sSimLEDno[i] = globalVar.sSimLEDno[i] == "null" ? "1" : globalVar.sSimLEDno[i];
+                globalVar.sSimLEDvo[i] = globalVar.sSimLEDvo[i] == "null" ? "1" : globalVar.sSimLEDvo[i];
+                globalVar.sSimLEDvd[i] = globalVar.sSimLEDvd[i] == "null" ? "1" : globalVar.sSimLEDvd[i];
+                globalVar.sSimLEDrd[i] = globalVar.sSimLEDrd[i] == "null" ? "1" : globalVar.sSimLEDrd[i];
 
-                globalVar.sSimLEDnoA[i] = globalVar.sSimLEDnoA[i].ToString() == "null" ? "1" : globalVar.sSimLEDnoA[i].ToString();
-                globalVar.sSimLEDvoA[i] = globalVar.sSimLEDvoA[i].ToString() == "null" ? "1" : globalVar.sSimLEDvoA[i].ToString();
-                globalVar.sSimLEDvdA[i] = globalVar.sSimLEDvdA[i].ToString() == "null" ? "1" : globalVar.sSimLEDvdA[i].ToString();
-                globalVar.sSimLEDrdA[i] = globalVar.sSimLEDrdA[i].ToString() == "null" ? "1" : globalVar.sSimLEDrdA[i].ToString();
+                globalVar.sSimLEDnoA[i] = globalVar.sSimLEDnoA[i] == "null" ? "1" : globalVar.sSimLEDnoA[i];
+                globalVar.sSimLEDvoA[i] = globalVar.sSimLEDvoA[i] == "null" ? "1" : globalVar.sSimLEDvoA[i];
+                globalVar.sSimLEDvdA[i] = globalVar.sSimLEDvdA[i] == "null" ? "1" : globalVar.sSimLEDvdA[i];
+                globalVar.sSimLEDrdA[i] = globalVar.sSimLEDrdA[i] == "null" ? "1" : globalVar.sSimLEDrdA[i];
 
-                globalVar.sSimLEDnoB[i] = globalVar.sSimLEDnoB[i].ToString() == "null" ? "1" : globalVar.sSimLEDnoB[i].ToString();
-                globalVar.sSimLEDvoB[i] = globalVar.sSimLEDvoB[i].ToString() == "null" ? "1" : globalVar.sSimLEDvoB[i].ToString();
-                globalVar.sSimLEDvdB[i] = globalVar.sSimLEDvdB[i].ToString() == "null" ? "1" : globalVar.sSimLEDvdB[i].ToString();
-                globalVar.sSimLEDrdB[i] = globalVar.sSimLEDrdB[i].ToString() == "null" ? "1" : globalVar.sSimLEDrdB[i].ToString();
+                globalVar.sSimLEDnoB[i] = globalVar.sSimLEDnoB[i] == "null" ? "1" : globalVar.sSimLEDnoB[i];
+                globalVar.sSimLEDvoB[i] = globalVar.sSimLEDvoB[i] == "null" ? "1" : globalVar.sSimLEDvoB[i];
+                globalVar.sSimLEDvdB[i] = globalVar.sSimLEDvdB[i] == "null" ? "1" : globalVar.sSimLEDvdB[i];
+                globalVar.sSimLEDrdB[i] = globalVar.sSimLEDrdB[i] == "null" ? "1" : globalVar.sSimLEDrdB[i];
             }
         }
 
@@ -229,23 +229,23 @@ namespace WelsaLix
             string subKey = "SimPsSettings";
             for (int i = 1; i < 5; i++)
             {
-                string skey = "sSimSetPsVolt" + i.ToString();
-                globalVar.sSimSetPsVolt[i] = RegClass.registryCall.GetSetting(subKey, skey, "0");
+                string skeyVolt = "sSimSetPsVolt" + i.ToString();
+                globalVar.sSimSetPsVolt[i] = RegClass.registryCall.GetSetting(subKey, skeyVolt, "0");
 
-                string skeyA = "sSimSetPsVoltA" + i.ToString();
-                globalVar.sSimSetPsVoltA[i] = RegClass.registryCall.GetSetting(subKey, skeyA, "0");
+                string skeyVoltA = "sSimSetPsVoltA" + i.ToString();
+                globalVar.sSimSetPsVoltA[i] = RegClass.registryCall.GetSetting(subKey, skeyVoltA, "0");
 
-                string skeyB = "sSimSetPsVoltB" + i.ToString();
-                globalVar.sSimSetPsVoltB[i] = RegClass.registryCall.GetSetting(subKey, skeyB, "0");
+                string skeyVoltB = "sSimSetPsVoltB" + i.ToString();
+                globalVar.sSimSetPsVoltB[i] = RegClass.registryCall.GetSetting(subKey, skeyVoltB, "0");
 
-                string skey0 = "sSimSetPsCurr" + i.ToString();
-                globalVar.sSimSetPsCurr[i] = RegClass.registryCall.GetSetting(subKey, skey0, "0");
+                string skeyCurr = "sSimSetPsCurr" + i.ToString();
+                globalVar.sSimSetPsCurr[i] = RegClass.registryCall.GetSetting(subKey, skeyCurr, "0");
 
-                string skeyA0 = "sSimSetPsCurrA" + i.ToString();
-                globalVar.sSimSetPsCurrA[i] = RegClass.registryCall.GetSetting(subKey, skeyA0, "0");
+                string skeyCurrA = "sSimSetPsCurrA" + i.ToString();
+                globalVar.sSimSetPsCurrA[i] = RegClass.registryCall.GetSetting(subKey, skeyCurrA, "0");
 
-                string skeyB0 = "sSimSetPsCurrB" + i.ToString();
-                globalVar.sSimSetPsCurrB[i] = RegClass.registryCall.GetSetting(subKey, skeyB0, "0");
+                string skeyCurrB = "sSimSetPsCurrB" + i.ToString();
+                globalVar.sSimSetPsCurrB[i] = RegClass.registryCall.GetSetting(subKey, skeyCurrB, "0");
             }
         }
 
@@ -634,8 +634,8 @@ namespace WelsaLix
             Version curVersion = Assembly.GetExecutingAssembly().GetName().Version;
             if (curVersion.CompareTo(newVersion) < 0)
             {
-                Window dummy2 = new Window() { AllowsTransparency = true, Background = System.Windows.Media.Brushes.Transparent, WindowStyle = WindowStyle.None, Top = 0, Left = 0, Width = 1, Height = 1, ShowInTaskbar = false };
-                dummy2.Show();
+                Window messageOwner = new Window() { AllowsTransparency = true, Background = System.Windows.Media.Brushes.Transparent, WindowStyle = WindowStyle.None, Top = 0, Left = 0, Width = 1, Height = 1, ShowInTaskbar = false };
+                messageOwner.Show();
                 MessageBoxResult result = MessageBox.Show("An updated version 0." + newVersion.Major + "." + newVersion.Minor + "." + newVersion.Revision + " of GARMENIX DC Load Gui is now available, would you like to download it?", "GARMENIX DC Load Gui - Information", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Information);
                 if (result == MessageBoxResult.Yes)
                 {
@@ -644,7 +644,7 @@ namespace WelsaLix
                         System.Diagnostics.Process.Start(downloadUri.AbsoluteUri);
                     Environment.Exit(1);
                 }
-                dummy2.Close();
+                messageOwner.Close();
             }
         }
 
@@ -906,25 +906,25 @@ namespace WelsaLix
                     Hide();
                     string readString = wrCommand.QueryData(0, "*IDN?\n");
 
-                    string[] split = readString.Split(',');
-                    string[] split1 = split[1].Split(':');
+                    string[] sIdnFields = readString.Split(',');
+                    string[] sModelFields = sIdnFields[1].Split(':');
 
                     if (modelSeries4.IsChecked == true)
                     {
-                        if (split1[0] == "44M01")
+                        if (sModelFields[0] == "44M01")
                         {
                             iLoadModelSeriesCnt = 2;
                             globalVar.sModelStr[2] = "NULL";
                             globalVar.sModelStr[3] = "NULL";
                             globalVar.sModelStr[4] = "NULL";
                         }
-                        else if (split1[0] == "44M02")
+                        else if (sModelFields[0] == "44M02")
                         {
                             iLoadModelSeriesCnt = 3;
                             globalVar.sModelStr[3] = "NULL";
                             globalVar.sModelStr[4] = "NULL";
                         }
-                        else if (split1[0] == "44M04")
+                        else if (sModelFields[0] == "44M04")
                         {
                             iLoadModelSeriesCnt = 5;
                         }
@@ -1323,7 +1323,7 @@ namespace WelsaLix
             int bus;
             string devState;
 
-            string strName = (sender as System.Windows.Controls.RadioButton).Name.ToString();
+            string strName = (sender as System.Windows.Controls.RadioButton).Name;
 
             dmCmd.QueryChannel(strName, out bus, out devState);
 

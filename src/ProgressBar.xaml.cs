@@ -56,11 +56,11 @@ namespace WelsaLix
                     Thread.Sleep(3500);
                 };
 
-                Action StartProgressBar = () => {
+                Action StartAnimation = () => {
                     progressBar.BeginAnimation(RangeBase.ValueProperty, doubleanimation);
                 };
 
-                Action FinalThreadDoWOrk = () => //main content
+                Action FinalThreadDoWork = () => //main content
                 {
                     StatusBar.Items.Remove(progressBar);
                     this.Close();
@@ -81,12 +81,12 @@ namespace WelsaLix
                 };
 
                 Task heavyTask = Task.Factory.StartNew(() => MainThreadDoWork());
-                Task animationTask = new Task(StartProgressBar);
+                Task animationTask = new Task(StartAnimation);
                 animationTask.RunSynchronously();
 
                 heavyTask.ContinueWith((t) =>
                 {
-                    try { FinalThreadDoWOrk(); }
+                    try { FinalThreadDoWork(); }
                     catch (Exception err) { MessageBox.Show(err.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error); }
                 }, uiScheduler);
 

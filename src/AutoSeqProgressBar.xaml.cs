@@ -33,7 +33,7 @@ namespace WelsaLix
             double SecondsToComplete = globalVar.dAutoSeqExeTime*2 + 3;
 
             var duration = new Duration(TimeSpan.FromSeconds(SecondsToComplete));
-            var doubleAnimatiion = new System.Windows.Media.Animation.DoubleAnimation(200, duration);
+            var doubleAnimation = new System.Windows.Media.Animation.DoubleAnimation(200, duration);
 
             autoSeqStatusBar.Items.Add(progress);
 
@@ -45,12 +45,12 @@ namespace WelsaLix
                     System.Threading.Thread.Sleep((int)SecondsToComplete * 1000 / 2);
                 };
 
-                Action MainThreadDoWork1 = () =>
+                Action StartAnimation = () =>
                 {
-                    progress.BeginAnimation(RangeBase.ValueProperty, doubleAnimatiion);
+                    progress.BeginAnimation(RangeBase.ValueProperty, doubleAnimation);
                 };
 
-                Action FinalThreadDoWOrk = () =>
+                Action FinalThreadDoWork = () =>
                 {
                     btnAutoSeqOk.Visibility = System.Windows.Visibility.Visible;
                     lblAutoSeqResult.Visibility = System.Windows.Visibility.Visible;
@@ -78,10 +78,10 @@ namespace WelsaLix
                     autoSeqStatusBar.Items.Remove(progress);
                 };
 
-                System.Threading.Tasks.Task t1 = System.Threading.Tasks.Task.Factory.StartNew(() => MainThreadDoWork());
-                System.Threading.Tasks.Task t2 = new System.Threading.Tasks.Task(MainThreadDoWork1);
-                t2.RunSynchronously();
-                t1.ContinueWith((t) => FinalThreadDoWOrk(), myTaskScheduler);
+                System.Threading.Tasks.Task heavyTask = System.Threading.Tasks.Task.Factory.StartNew(() => MainThreadDoWork());
+                System.Threading.Tasks.Task animationTask = new System.Threading.Tasks.Task(StartAnimation);
+                animationTask.RunSynchronously();
+                heavyTask.ContinueWith((t) => FinalThreadDoWork(), myTaskScheduler);
             }
             catch (Exception ex)
             {

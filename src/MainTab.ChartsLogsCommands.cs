@@ -20,10 +20,10 @@ namespace WelsaLix
     public partial class MainTab : Window 
     {
         /// <summary>
-        /// Ordnance related initialization for combos.
+        /// Colour combos of the one-module chart tab.
         /// </summary>
         /// 
-        #region Ordnance method of initializing combo boxes
+        #region one-module chart tab: initializing the colour combo boxes
 
         private void oLoadAllComboColors()
         {
@@ -153,10 +153,10 @@ namespace WelsaLix
         #endregion
 
         /// <summary>
-        /// Tube related initialization for combos.
+        /// Colour combos of the two-module chart tab.
         /// </summary>
         /// 
-        #region Tube method of initializing combo boxes
+        #region two-module chart tab: initializing the colour combo boxes
 
         private void tLoadAllComboColors()
         {
@@ -295,7 +295,7 @@ namespace WelsaLix
             string sSens;
             int ichan;
 
-            string sourceName = (sender as ComboBox).Name.ToString(); // getting the name of the calling combo box
+            string sourceName = (sender as ComboBox).Name; // getting the name of the calling combo box
 
             ComboBox updateCombo = (ComboBox)this.FindName(sourceName); // locating the combo box in this changing the control of that combo box
 
@@ -458,7 +458,7 @@ namespace WelsaLix
             string sSens;
             int ichan;
 
-            string sourceName = (sender as ComboBox).Name.ToString(); // getting the name of the calling combo box
+            string sourceName = (sender as ComboBox).Name; // getting the name of the calling combo box
 
             ComboBox updateCombo = (ComboBox)this.FindName(sourceName); // locating the combo box in this changing the control of that combo box
 
@@ -483,7 +483,7 @@ namespace WelsaLix
             updateCombo.SelectedIndex = 0; // reset the selection of this combo.
         }
 
-        #region plain method of initializing combo boxes
+        #region initializing the channel combo boxes of every chart tab and the colour combo boxes of the four-module chart tab
 
         // channel choice of the chart log grids of a dual module: index 0 = channel A, 1 = channel B
         private void LoadAllComboChans()
