@@ -167,7 +167,6 @@ namespace WelsaLix
         {
             string fullPath="";
             string slinedata, supCase;
-            string sWhichSeqFile = ((System.Windows.Controls.Button)(sender)).Name.ToString();
             string[] arrLine;
             int ixdx, ixStep;
             List<Params> lstTableMod = new List<Params>();
@@ -292,7 +291,6 @@ namespace WelsaLix
         private void RunAutoSequence_Click(object sender, RoutedEventArgs e)
         {
             int ret;
-            string sWhichSeqFile = ((System.Windows.Controls.Button)(sender)).Name.ToString();     // Get AutoSeqTest Button assigned Name
             wrCommand = new CommClass.procCommands();
             ret= RunAutoSequence();
             if (ret == 0)
