@@ -67,8 +67,8 @@ namespace WelsaLix
             iModNo = int.Parse(mod_no);
 
         //Define Grids
-            Grid test_a_gd = new Grid();
-            Grid test_b_gd = new Grid();
+            Grid content_gd = new Grid();
+            Grid frame_gd = new Grid();
 
         //Define Buttons
             Button cancel_btn = new Button();
@@ -530,7 +530,7 @@ namespace WelsaLix
             ok_btn.Click += new RoutedEventHandler(gc_win.UpdateConfigSettings_Click);
 
         //Setup Grids
-            test_a_gd.Margin = new Thickness(0, 0, 0, 0);
+            content_gd.Margin = new Thickness(0, 0, 0, 0);
 
             gc_win.RegisterName(load_on_tb.Name, load_on_tb);
             gc_win.RegisterName(load_off_tb.Name, load_off_tb);
@@ -544,24 +544,24 @@ namespace WelsaLix
             gc_win.RegisterName(sense_on_btn.Name, sense_on_btn);
             gc_win.RegisterName(polar_pos_btn.Name, polar_pos_btn);
 
-            test_a_gd.Children.Add(sense_group);
-            test_a_gd.Children.Add(pol_group);
+            content_gd.Children.Add(sense_group);
+            content_gd.Children.Add(pol_group);
 
-            test_a_gd.Children.Add(load_on_txt);
-            test_a_gd.Children.Add(load_on_border);        
-            test_a_gd.Children.Add(load_off_txt);
-            test_a_gd.Children.Add(load_off_border);
-            test_a_gd.Children.Add(mppt_txt);
-            test_a_gd.Children.Add(mppt_border);            
-            test_a_gd.Children.Add(avg_txt);
-            test_a_gd.Children.Add(avg_border);
+            content_gd.Children.Add(load_on_txt);
+            content_gd.Children.Add(load_on_border);        
+            content_gd.Children.Add(load_off_txt);
+            content_gd.Children.Add(load_off_border);
+            content_gd.Children.Add(mppt_txt);
+            content_gd.Children.Add(mppt_border);            
+            content_gd.Children.Add(avg_txt);
+            content_gd.Children.Add(avg_border);
 
-            test_a_gd.Children.Add(cancel_btn);
-            test_a_gd.Children.Add(ok_btn);
+            content_gd.Children.Add(cancel_btn);
+            content_gd.Children.Add(ok_btn);
 
             if ((globalVar.iInterfaceBus > 0) && (globalVar.iDisplayModule[iModNo] == 2))
             {
-                test_a_gd.Children.Add(meas_opt_group);
+                content_gd.Children.Add(meas_opt_group);
             }
             else
             {
@@ -573,12 +573,12 @@ namespace WelsaLix
             }
 
 
-            test_b_gd.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#cacac3"));
-            test_b_gd.Margin = new Thickness(0, 0, 0, 0);
-            test_b_gd.Children.Add(config_ttl_content);
-            test_b_gd.Children.Add(main_gen_rect);
-            test_b_gd.Children.Add(test_a_gd);
-            gc_win.Content = test_b_gd;
+            frame_gd.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#cacac3"));
+            frame_gd.Margin = new Thickness(0, 0, 0, 0);
+            frame_gd.Children.Add(config_ttl_content);
+            frame_gd.Children.Add(main_gen_rect);
+            frame_gd.Children.Add(content_gd);
+            gc_win.Content = frame_gd;
 
        //Setup Windows Location
             if (iModNo == 1)

@@ -30,7 +30,7 @@ namespace WelsaLix
             int iChanID;
             
 
-            dmCmd.QueryChannel(((Button)sender).Name.ToString(), out iChanID, out sChanID);
+            dmCmd.QueryChannel(((Button)sender).Name, out iChanID, out sChanID);
             
             amCmd = new MainTab();
 
@@ -156,24 +156,24 @@ namespace WelsaLix
             wrCommand.WriteData(0, sArg);
             
             // Send the load on command
-            sSendData = txtLoadOn.Text.ToString();
+            sSendData = txtLoadOn.Text;
             sCommand = "LDON " + sSendData + "\n";
             wrCommand.WriteData(0, sCommand);
 
             // Send the load off command
-            sSendData = txtLoadOff.Text.ToString();
+            sSendData = txtLoadOff.Text;
             sCommand = "LDOF " + sSendData + "\n";
             wrCommand.WriteData(0, sCommand);
 
             if (globalVar.iModelSeries == 4)
             {
                 // Send the MPPT time command
-                sSendData = txtMPPT.Text.ToString();
+                sSendData = txtMPPT.Text;
                 sCommand = "MPPTIME " + sSendData + "\n";
                 wrCommand.WriteData(0, sCommand);
 
                 // Send the average command
-                sSendData = txtAverage.Text.ToString();
+                sSendData = txtAverage.Text;
                 sCommand = "AVER " + sSendData + "\n";
                 wrCommand.WriteData(0, sCommand);
             }
@@ -181,10 +181,10 @@ namespace WelsaLix
             sSubKey = "ConfigModule" + sChanID;
               
             // Save the values to the config module sub key (numbers with a decimal point, as the Query reads them)
-            RegClass.registryCall.SaveSetting(sSubKey, "LoadOn", wrCommand.ConvertCommaToDecimal(txtLoadOn.Text.ToString()));
-            RegClass.registryCall.SaveSetting(sSubKey, "LoadOff", wrCommand.ConvertCommaToDecimal(txtLoadOff.Text.ToString()));
-            RegClass.registryCall.SaveSetting(sSubKey, "MPPT", wrCommand.ConvertCommaToDecimal(txtMPPT.Text.ToString()));
-            RegClass.registryCall.SaveSetting(sSubKey, "AVERAGE", wrCommand.ConvertCommaToDecimal(txtAverage.Text.ToString()));
+            RegClass.registryCall.SaveSetting(sSubKey, "LoadOn", wrCommand.ConvertCommaToDecimal(txtLoadOn.Text));
+            RegClass.registryCall.SaveSetting(sSubKey, "LoadOff", wrCommand.ConvertCommaToDecimal(txtLoadOff.Text));
+            RegClass.registryCall.SaveSetting(sSubKey, "MPPT", wrCommand.ConvertCommaToDecimal(txtMPPT.Text));
+            RegClass.registryCall.SaveSetting(sSubKey, "AVERAGE", wrCommand.ConvertCommaToDecimal(txtAverage.Text));
             RegClass.registryCall.SaveSetting(sSubKey, "POLAR", sPolar);
             RegClass.registryCall.SaveSetting(sSubKey, "SENSE", sSense);
             RegClass.registryCall.SaveSetting(sSubKey, "TwoChanMeasOpt", sTwoChanMeasOpt);

@@ -22,7 +22,6 @@ namespace WelsaLix
             string format;
             GenericWin dimPopWin = new GenericWin();
             wrCommand = new CommClass.procCommands();
-            dmCmd = new DisplayClass.displayMethods();
 
             string level;
             string freq;
@@ -327,32 +326,31 @@ namespace WelsaLix
             string module;
             string btnName;
 
-            btnName = (sender as System.Windows.Controls.Button).Name.ToString();
+            btnName = (sender as System.Windows.Controls.Button).Name;
             
             wrCommand = new CommClass.procCommands();
-            dmCmd = new DisplayClass.displayMethods();
 
             dmCmd.QueryChannel(btnName, out axis, out module);
 
 
             if (globalVar.iInterfaceBus > 0)
             {
-                string name;
-                string name2;
-                string name3;
+                string levelName;
+                string freqName;
+                string dutyName;
 
-                name = "xTxtLevel" + module;
-                TextBox tbLevelDisplay = (TextBox)this.FindName(name);
+                levelName = "xTxtLevel" + module;
+                TextBox tbLevelDisplay = (TextBox)this.FindName(levelName);
 
-                name2 = "xTxtFreq" + module;
-                TextBox tbFreqDisplay = (TextBox)this.FindName(name2);
+                freqName = "xTxtFreq" + module;
+                TextBox tbFreqDisplay = (TextBox)this.FindName(freqName);
 
-                name3 = "xTxtDuty" + module;
-                TextBox tbDutyDisplay = (TextBox)this.FindName(name3);
+                dutyName = "xTxtDuty" + module;
+                TextBox tbDutyDisplay = (TextBox)this.FindName(dutyName);
 
                 double tempDuty;
 
-                if (!PopupNumber(name3, out tempDuty)) return;
+                if (!PopupNumber(dutyName, out tempDuty)) return;
                 tempDuty = tempDuty / 100;
 
                 wrCommand.WriteData(0, "CHAN " + module + "\n");

@@ -27,7 +27,6 @@ namespace WelsaLix
 
             #region *** Read DYN Settings ***
             wrCommand = new CommClass.procCommands();
-            dmCmd = new DisplayClass.displayMethods();
             string strTimeHi = "1000";
             string strTimeLo = "1000";
             string strRise = "125.00";
@@ -44,11 +43,11 @@ namespace WelsaLix
             }
             else
             {
-                string projKeyA = "ModuleDynSettings" + module;
-                string projKeyB = "ModuleDynTimeHi" + module;
-                strTimeHi = RegClass.registryCall.GetSetting(projKeyA, projKeyB, "1000");
-                string projKeyC = "ModuleDynTimeLo" + module;
-                strTimeLo = RegClass.registryCall.GetSetting(projKeyA, projKeyC, "1000");
+                string projSection = "ModuleDynSettings" + module;
+                string projKeyHi = "ModuleDynTimeHi" + module;
+                strTimeHi = RegClass.registryCall.GetSetting(projSection, projKeyHi, "1000");
+                string projKeyLo = "ModuleDynTimeLo" + module;
+                strTimeLo = RegClass.registryCall.GetSetting(projSection, projKeyLo, "1000");
             }
             #endregion
 
@@ -72,8 +71,8 @@ namespace WelsaLix
             lblDynSettingTitle.VerticalAlignment = VerticalAlignment.Top;
             lblDynSettingTitle.HorizontalContentAlignment = HorizontalAlignment.Left;
             lblDynSettingTitle.Margin = new Thickness(0, 0, 0, 0);
-            lblDynSettingTitle.Width = (double)235;
-            lblDynSettingTitle.Height = (double)28;
+            lblDynSettingTitle.Width = 235;
+            lblDynSettingTitle.Height = 28;
             lblDynSettingTitle.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#2f2f6d"));
             lblDynSettingTitle.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FFFFFF"));
             lblDynSettingTitle.FontWeight = FontWeights.Bold;
@@ -82,7 +81,7 @@ namespace WelsaLix
             recInputKeyBorder.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#b2b2af"));
             recInputKeyBorder.Stroke = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#b2b2af"));
             recInputKeyBorder.Margin = new Thickness(0, 33, 0, 0);
-            recInputKeyBorder.StrokeThickness = (double)10;
+            recInputKeyBorder.StrokeThickness = 10;
             recInputKeyBorder.HorizontalAlignment = HorizontalAlignment.Center;
             recInputKeyBorder.VerticalAlignment = VerticalAlignment.Top;
             recInputKeyBorder.RadiusX = 5;
@@ -97,8 +96,8 @@ namespace WelsaLix
             lblTimeHi.VerticalAlignment = VerticalAlignment.Top;
             lblTimeHi.VerticalContentAlignment = VerticalAlignment.Center;
             lblTimeHi.Margin = new Thickness(14, 40, 0, 0);
-            lblTimeHi.Width = (double)100;
-            lblTimeHi.Height = (double)28;
+            lblTimeHi.Width = 100;
+            lblTimeHi.Height = 28;
             lblTimeHi.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
             lblTimeHi.FontWeight = FontWeights.Bold;
 
@@ -142,8 +141,8 @@ namespace WelsaLix
             lblTimeLo.VerticalAlignment = VerticalAlignment.Top;
             lblTimeLo.VerticalContentAlignment = VerticalAlignment.Center;
             lblTimeLo.Margin = new Thickness(14, 75, 0, 0);
-            lblTimeLo.Width = (double)100;
-            lblTimeLo.Height = (double)28;
+            lblTimeLo.Width = 100;
+            lblTimeLo.Height = 28;
             lblTimeLo.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
             lblTimeLo.FontWeight = FontWeights.Bold;
 
@@ -187,8 +186,8 @@ namespace WelsaLix
             lblRise.VerticalAlignment = VerticalAlignment.Top;
             lblRise.VerticalContentAlignment = VerticalAlignment.Center;
             lblRise.Margin = new Thickness(14, 110, 0, 0);
-            lblRise.Width = (double)100;
-            lblRise.Height = (double)28;
+            lblRise.Width = 100;
+            lblRise.Height = 28;
             lblRise.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
             lblRise.FontWeight = FontWeights.Bold;
 
@@ -232,8 +231,8 @@ namespace WelsaLix
             lblFall.VerticalAlignment = VerticalAlignment.Top;
             lblFall.VerticalContentAlignment = VerticalAlignment.Center;
             lblFall.Margin = new Thickness(14, 145, 0, 0);
-            lblFall.Width = (double)100;
-            lblFall.Height = (double)28;
+            lblFall.Width = 100;
+            lblFall.Height = 28;
             lblFall.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#000000"));
             lblFall.FontWeight = FontWeights.Bold;
 

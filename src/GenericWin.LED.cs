@@ -25,7 +25,6 @@ namespace WelsaLix
             GenericWin popupSetting = new GenericWin();
 
             wrCommand = new CommClass.procCommands();               // New Command Process Class 
-            dmCmd = new DisplayClass.displayMethods();
 
             ZeroLED = "1"; ZeroVO = "10"; ZeroVD = "5"; ZeroRD = "50"; ZeroRR = "0";
             // the instrument answers with a decimal point, the simulation keeps the values as typed
@@ -403,7 +402,7 @@ namespace WelsaLix
             int iLocator;
             string SelChannel;
 
-            string chkNamevalue = (sender as Button).Name.ToString();
+            string chkNamevalue = (sender as Button).Name;
 
             wrCommand = new CommClass.procCommands();
             dmCmd = new DisplayClass.displayMethods();

@@ -27,13 +27,12 @@ namespace WelsaLix
 
             dmCmd = new DisplayClass.displayMethods();
             wrCommand = new CommClass.procCommands();
-            dmCmd = new DisplayClass.displayMethods();
 
             int channel = 0;
             string deviceNumberString = null;
             dmCmd.QueryChannel(module, out channel, out deviceNumberString);
 
-             if (globalVar.iInterfaceBus > 0) /* queries limit settings using GPIB */
+             if (globalVar.iInterfaceBus > 0) /* queries limit settings over the bus */
              {
                 wrCommand.WriteData(0, "CHAN " + module + "\n");
 

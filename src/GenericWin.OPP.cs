@@ -31,7 +31,6 @@ namespace WelsaLix
 
             GenericWin Win = new GenericWin();
             wrCommand = new CommClass.procCommands();
-            dmCmd = new DisplayClass.displayMethods();
 
             // Define fiels for storing PSTAR, PSTEP, PSTOP, and VoltTh for each module
             string User_Pstar = "10";
@@ -44,7 +43,7 @@ namespace WelsaLix
             int Module_Slot;
             dmCmd.QueryChannel(module, out Module_Slot, out module_chan);
 
-            // If USB or LAN
+            // over a bus
             if (globalVar.iInterfaceBus > 0)
             {
                 wrCommand.WriteData(0, "CHAN " + module + "\n");
@@ -53,7 +52,7 @@ namespace WelsaLix
                 User_Pstop = wrCommand.QueryData(0, "OPP:STOP?\n");
                 User_VoltTh = wrCommand.QueryData(0, "VTH?\n");
             }
-            // If GPIB
+            // in simulation
             else
             {
                 string Ssetting = "OppSettings" + module;

@@ -29,11 +29,9 @@ namespace WelsaLix
 
             wrCommand = new CommClass.procCommands();
 
-            dmCmd = new DisplayClass.displayMethods();
-
             /* Declare Functional Variables */
             string doubleFmt;
-            string iTStime = "1000", iVoltHigh = "60", iVoltLow = "0";
+            string sTStime = "1000", sVoltHigh = "60", sVoltLow = "0";
             string readValue;
             int slot;
             bool shortTimeMode = true;
@@ -46,31 +44,31 @@ namespace WelsaLix
                 wrCommand.WriteData(0, "CHAN " + module + "\n");
 
                 // query short time
-                iTStime = wrCommand.QueryData(0, "STIME?\n");
+                sTStime = wrCommand.QueryData(0, "STIME?\n");
 
                 // query voltage high
-                iVoltHigh = wrCommand.QueryData(0, "SVH?\n");
+                sVoltHigh = wrCommand.QueryData(0, "SVH?\n");
 
                 // query voltage low
-                iVoltLow = wrCommand.QueryData(0, "SVL?\n");
+                sVoltLow = wrCommand.QueryData(0, "SVL?\n");
 
-                shortTimeMode = iTStime != "0";
+                shortTimeMode = sTStime != "0";
             }
             else
             {
 
                 string registryPath = "ShortSettings" + module;
-                string itemKey = "ShortVoltHigh" + module;
+                string itemKeyVoltHigh = "ShortVoltHigh" + module;
 
-                iVoltHigh = registryCall.GetSetting(registryPath,itemKey,"0.0");
+                sVoltHigh = registryCall.GetSetting(registryPath,itemKeyVoltHigh,"0.0");
 
-                string itemKey2 = "ShortVoltLow" + module;
-                iVoltLow = registryCall.GetSetting(registryPath,itemKey2,"0.0");
+                string itemKeyVoltLow = "ShortVoltLow" + module;
+                sVoltLow = registryCall.GetSetting(registryPath,itemKeyVoltLow,"0.0");
 
-                string itemKey3 = "ShortContTime" + module;
-                iTStime = registryCall.GetSetting(registryPath ,itemKey3,"0.0");
+                string itemKeyContTime = "ShortContTime" + module;
+                sTStime = registryCall.GetSetting(registryPath ,itemKeyContTime,"0.0");
 
-                shortTimeMode = iTStime != "0.0";
+                shortTimeMode = sTStime != "0.0";
             }
 
             confWin.AllowsTransparency = true;
@@ -172,8 +170,8 @@ namespace WelsaLix
             xTxtTimeShort.Height = 30;
             xTxtTimeShort.TextWrapping = TextWrapping.NoWrap;
             if (xShortTime.IsChecked == true) xTxtTimeShort.IsReadOnly = false;
-            dmCmd.QueryNumberFormat(iTStime, out doubleFmt);
-            xTxtTimeShort.Text = Double.Parse(iTStime, CultureInfo.InvariantCulture).ToString(doubleFmt);
+            dmCmd.QueryNumberFormat(sTStime, out doubleFmt);
+            xTxtTimeShort.Text = Double.Parse(sTStime, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtTimeShort.FontFamily = new FontFamily("Arial");
             xTxtTimeShort.FontSize = 20;
             xTxtTimeShort.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -228,8 +226,8 @@ namespace WelsaLix
             xTxtVoltHi.Width = 100;
             xTxtVoltHi.Height = 30;
             xTxtVoltHi.TextWrapping = TextWrapping.NoWrap;
-            dmCmd.QueryNumberFormat(iVoltHigh, out doubleFmt);
-            xTxtVoltHi.Text = Double.Parse(iVoltHigh, CultureInfo.InvariantCulture).ToString(doubleFmt);
+            dmCmd.QueryNumberFormat(sVoltHigh, out doubleFmt);
+            xTxtVoltHi.Text = Double.Parse(sVoltHigh, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtVoltHi.FontFamily = new FontFamily("Arial");
             xTxtVoltHi.FontSize = 20;
             xTxtVoltHi.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -274,8 +272,8 @@ namespace WelsaLix
             xTxtVoltLo.Width = 100;
             xTxtVoltLo.Height = 30;
             xTxtVoltLo.TextWrapping = TextWrapping.NoWrap;
-            dmCmd.QueryNumberFormat(iVoltLow, out doubleFmt);
-            xTxtVoltLo.Text = Double.Parse(iVoltLow, CultureInfo.InvariantCulture).ToString(doubleFmt);
+            dmCmd.QueryNumberFormat(sVoltLow, out doubleFmt);
+            xTxtVoltLo.Text = Double.Parse(sVoltLow, CultureInfo.InvariantCulture).ToString(doubleFmt);
             xTxtVoltLo.FontFamily = new FontFamily("Arial");
             xTxtVoltLo.FontSize = 20;
             xTxtVoltLo.BorderThickness = new Thickness(0, 0, 0, 0);
@@ -382,7 +380,7 @@ namespace WelsaLix
             int axis;
             string module;
             dmCmd = new DisplayClass.displayMethods();
-            dmCmd.QueryChannel((sender as RadioButton).Name.ToString(), out axis, out module);
+            dmCmd.QueryChannel((sender as RadioButton).Name, out axis, out module);
             TextBox tbTime = (TextBox)this.FindName("xTxtTimeShort" + module);
             RadioButton rbTime = (RadioButton)this.FindName("rShortTime" + module);
             tbTime.IsReadOnly = !(rbTime.IsChecked == true);

@@ -22,7 +22,6 @@ namespace WelsaLix
                 int iButtonLeftSpacing;
                 GenericWin xGenWin = new GenericWin();
                 wrCommand = new CommClass.procCommands();
-                dmCmd = new DisplayClass.displayMethods();
                 string xFormattedValue = null;
                 string xStartNum = "10";
                 string xStepNum = "5";
@@ -41,17 +40,17 @@ namespace WelsaLix
             else
             {
                 string strFileSection = "OcpSettings" + module;
-                string subKey = "OcpStart" + module;
-                xStartNum = RegClass.registryCall.GetSetting(strFileSection, subKey, "0.0");
+                string subKeyStart = "OcpStart" + module;
+                xStartNum = RegClass.registryCall.GetSetting(strFileSection, subKeyStart, "0.0");
 
-                string subKey1 = "OcpStep" + module;
-                xStepNum = RegClass.registryCall.GetSetting(strFileSection, subKey1, "0.0");
+                string subKeyStep = "OcpStep" + module;
+                xStepNum = RegClass.registryCall.GetSetting(strFileSection, subKeyStep, "0.0");
 
-                string subKey2 = "OcpStop" + module;
-                xStopNum = RegClass.registryCall.GetSetting(strFileSection, subKey2, "0.0");
+                string subKeyStop = "OcpStop" + module;
+                xStopNum = RegClass.registryCall.GetSetting(strFileSection, subKeyStop, "0.0");
 
-                string subKey3 = "OcpVth" + module;
-                xVthRef = RegClass.registryCall.GetSetting(strFileSection, subKey3, "0.0");
+                string subKeyVth = "OcpVth" + module;
+                xVthRef = RegClass.registryCall.GetSetting(strFileSection, subKeyVth, "0.0");
             }
 
             xGenWin.AllowsTransparency = true;
@@ -354,7 +353,7 @@ namespace WelsaLix
             string module;
             wrCommand = new CommClass.procCommands();
             dmCmd = new DisplayClass.displayMethods();
-            dmCmd.QueryChannel((sender as Button).Name.ToString(), out axis, out module);
+            dmCmd.QueryChannel((sender as Button).Name, out axis, out module);
             return module;
         }
 
