@@ -165,20 +165,20 @@ namespace WelsaLix
                 string cfgPolarityB = RegClass.registryCall.GetSetting(cfgKeyB, "POLAR", "POS");
                 globalVar.dSimPolarityB[i] = cfgPolarityB == "POS" ? 1 : -1;
 
-                globalVar.sSimLEDno[i] = globalVar.sSimLEDno[i] == "null" ? "1" : globalVar.sSimLEDno[i];
-                globalVar.sSimLEDvo[i] = globalVar.sSimLEDvo[i] == "null" ? "1" : globalVar.sSimLEDvo[i];
-                globalVar.sSimLEDvd[i] = globalVar.sSimLEDvd[i] == "null" ? "1" : globalVar.sSimLEDvd[i];
-                globalVar.sSimLEDrd[i] = globalVar.sSimLEDrd[i] == "null" ? "1" : globalVar.sSimLEDrd[i];
+                globalVar.sSimLEDno[i] = globalVar.sSimLEDno[i].ToString() == "null" ? "1" : globalVar.sSimLEDno[i].ToString();
+                globalVar.sSimLEDvo[i] = globalVar.sSimLEDvo[i].ToString() == "null" ? "1" : globalVar.sSimLEDvo[i].ToString();
+                globalVar.sSimLEDvd[i] = globalVar.sSimLEDvd[i].ToString() == "null" ? "1" : globalVar.sSimLEDvd[i].ToString();
+                globalVar.sSimLEDrd[i] = globalVar.sSimLEDrd[i].ToString() == "null" ? "1" : globalVar.sSimLEDrd[i].ToString();
 
-                globalVar.sSimLEDnoA[i] = globalVar.sSimLEDnoA[i] == "null" ? "1" : globalVar.sSimLEDnoA[i];
-                globalVar.sSimLEDvoA[i] = globalVar.sSimLEDvoA[i] == "null" ? "1" : globalVar.sSimLEDvoA[i];
-                globalVar.sSimLEDvdA[i] = globalVar.sSimLEDvdA[i] == "null" ? "1" : globalVar.sSimLEDvdA[i];
-                globalVar.sSimLEDrdA[i] = globalVar.sSimLEDrdA[i] == "null" ? "1" : globalVar.sSimLEDrdA[i];
+                globalVar.sSimLEDnoA[i] = globalVar.sSimLEDnoA[i].ToString() == "null" ? "1" : globalVar.sSimLEDnoA[i].ToString();
+                globalVar.sSimLEDvoA[i] = globalVar.sSimLEDvoA[i].ToString() == "null" ? "1" : globalVar.sSimLEDvoA[i].ToString();
+                globalVar.sSimLEDvdA[i] = globalVar.sSimLEDvdA[i].ToString() == "null" ? "1" : globalVar.sSimLEDvdA[i].ToString();
+                globalVar.sSimLEDrdA[i] = globalVar.sSimLEDrdA[i].ToString() == "null" ? "1" : globalVar.sSimLEDrdA[i].ToString();
 
-                globalVar.sSimLEDnoB[i] = globalVar.sSimLEDnoB[i] == "null" ? "1" : globalVar.sSimLEDnoB[i];
-                globalVar.sSimLEDvoB[i] = globalVar.sSimLEDvoB[i] == "null" ? "1" : globalVar.sSimLEDvoB[i];
-                globalVar.sSimLEDvdB[i] = globalVar.sSimLEDvdB[i] == "null" ? "1" : globalVar.sSimLEDvdB[i];
-                globalVar.sSimLEDrdB[i] = globalVar.sSimLEDrdB[i] == "null" ? "1" : globalVar.sSimLEDrdB[i];
+                globalVar.sSimLEDnoB[i] = globalVar.sSimLEDnoB[i].ToString() == "null" ? "1" : globalVar.sSimLEDnoB[i].ToString();
+                globalVar.sSimLEDvoB[i] = globalVar.sSimLEDvoB[i].ToString() == "null" ? "1" : globalVar.sSimLEDvoB[i].ToString();
+                globalVar.sSimLEDvdB[i] = globalVar.sSimLEDvdB[i].ToString() == "null" ? "1" : globalVar.sSimLEDvdB[i].ToString();
+                globalVar.sSimLEDrdB[i] = globalVar.sSimLEDrdB[i].ToString() == "null" ? "1" : globalVar.sSimLEDrdB[i].ToString();
             }
         }
 
