@@ -561,7 +561,7 @@ namespace WelsaLix
         {
             int ichan = ChartModule(comboName);
             ChartPart(comboName, "plotter").ClearValue(Control.BackgroundProperty);
-            foreach (string sPart in new[] { "headerTitile", "voltageLegend", "currentLegend", "powerLegend" })
+            foreach (string sPart in new[] { "headerTitle", "voltageLegend", "currentLegend", "powerLegend" })
                 ChartPart(comboName, sPart).ClearValue(Control.ForegroundProperty);
             SetTraceColor(voltGraph[ichan], Colors.Cyan);
             SetTraceColor(currGraph[ichan], Colors.Magenta);
@@ -577,7 +577,7 @@ namespace WelsaLix
         private void HeaderColorOptions(string comboName)
         {
             Color color;
-            if (PickColor(out color)) ChartPart(comboName, "headerTitile").Foreground = new SolidColorBrush(color);
+            if (PickColor(out color)) ChartPart(comboName, "headerTitle").Foreground = new SolidColorBrush(color);
         }
 
         private void VTColorOptions(string comboName)

@@ -16,7 +16,7 @@ namespace WelsaLix
     #region btnIncrement_Click
     private void btnIncrement_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
 
       float tCurValue;
       string tRegCurOrVolt;
@@ -318,7 +318,7 @@ namespace WelsaLix
     #region btnDecrement_Click
     private void btnDecrement_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
 
       float tCurValue;
       string tRegCurOrVolt;
@@ -339,7 +339,7 @@ namespace WelsaLix
           tResolution = getResolution("1", tRegCurOrVolt);
           tCurValue = float.Parse(tCheckExistingState);
           tCurValue = (float)(tCurValue - tResolution);
-          if (tCurValue <= 0) tCurValue = (float)0.01;
+          if (tCurValue <= 0) tCurValue = 0.01f;
           bmCmd.SetCurrentState("1", tRegCurOrVolt, tCurValue);
           if (globalVar.bPsValueIsBeingSet[iChan] == true)
           {
@@ -357,7 +357,7 @@ namespace WelsaLix
             tResolution = getResolution("1A", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("1A", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetA[iChan] == true)
             {
@@ -373,7 +373,7 @@ namespace WelsaLix
             tResolution = getResolution("1B", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("1B", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetB[iChan] == true)
             {
@@ -395,7 +395,7 @@ namespace WelsaLix
           tResolution = getResolution("2", tRegCurOrVolt);
           tCurValue = float.Parse(tCheckExistingState);
           tCurValue = (float)(tCurValue - tResolution);
-          if (tCurValue <= 0) tCurValue = (float)0.01;
+          if (tCurValue <= 0) tCurValue = 0.01f;
           bmCmd.SetCurrentState("2", tRegCurOrVolt, tCurValue);
           if (globalVar.bPsValueIsBeingSet[iChan] == true)
           {
@@ -413,7 +413,7 @@ namespace WelsaLix
             tResolution = getResolution("2A", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("2A", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetA[iChan] == true)
             {
@@ -429,7 +429,7 @@ namespace WelsaLix
             tResolution = getResolution("2B", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("2B", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetB[iChan] == true)
             {
@@ -451,7 +451,7 @@ namespace WelsaLix
           tResolution = getResolution("3", tRegCurOrVolt);
           tCurValue = float.Parse(tCheckExistingState);
           tCurValue = (float)(tCurValue - tResolution);
-          if (tCurValue <= 0) tCurValue = (float)0.01;
+          if (tCurValue <= 0) tCurValue = 0.01f;
           bmCmd.SetCurrentState("3", tRegCurOrVolt, tCurValue);
           if (globalVar.bPsValueIsBeingSet[iChan] == true)
           {
@@ -469,7 +469,7 @@ namespace WelsaLix
             tResolution = getResolution("3A", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("3A", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetA[iChan] == true)
             {
@@ -485,7 +485,7 @@ namespace WelsaLix
             tResolution = getResolution("3B", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("3B", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetB[iChan] == true)
             {
@@ -507,7 +507,7 @@ namespace WelsaLix
           tResolution = getResolution("4", tRegCurOrVolt);
           tCurValue = float.Parse(tCheckExistingState);
           tCurValue = (float)(tCurValue - tResolution);
-          if (tCurValue <= 0) tCurValue = (float)0.01;
+          if (tCurValue <= 0) tCurValue = 0.01f;
           bmCmd.SetCurrentState("4", tRegCurOrVolt, tCurValue);
           if (globalVar.bPsValueIsBeingSet[iChan] == true)
           {
@@ -525,7 +525,7 @@ namespace WelsaLix
             tResolution = getResolution("4A", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("4A", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetA[iChan] == true)
             {
@@ -541,7 +541,7 @@ namespace WelsaLix
             tResolution = getResolution("4B", tRegCurOrVolt);
             tCurValue = float.Parse(tCheckExistingState);
             tCurValue = (float)(tCurValue - tResolution);
-            if (tCurValue <= 0) tCurValue = (float)0.01;
+            if (tCurValue <= 0) tCurValue = 0.01f;
             bmCmd.SetCurrentState("4B", tRegCurOrVolt, tCurValue);
             if (globalVar.bPsValueIsBeingSetB[iChan] == true) txtPowerD4B.Text = bmCmd.GetCurrentState("4B", tRegCurOrVolt);
           }
@@ -556,7 +556,7 @@ namespace WelsaLix
     // *** used as command if issued from start/stop button ***
     public void btnStartStop_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
       wrCommand = new CommClass.procCommands();
       dmCmd = new DisplayClass.displayMethods();
       int tSelectedShunt;
@@ -601,7 +601,7 @@ namespace WelsaLix
     {
       agCmd = new GenericWin();
       wrCommand = new CommClass.procCommands();
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
       string strChannel = tQuery.Substring(tQuery.Length - 1);
       int iChan = int.Parse(strChannel);
 
@@ -647,7 +647,7 @@ namespace WelsaLix
     #region btnShort_Click
     private void btnShort_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
 
       wrCommand = new CommClass.procCommands();
       dmCmd = new DisplayClass.displayMethods();
@@ -691,7 +691,7 @@ namespace WelsaLix
     {
       agCmd = new GenericWin();
       wrCommand = new CommClass.procCommands();
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
       string strChannel = tQuery.Substring(tQuery.Length - 1);
       int iChan = int.Parse(strChannel);
 
@@ -737,7 +737,7 @@ namespace WelsaLix
     #region btnOPP_Click
     private void btnOPP_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
 
       wrCommand = new CommClass.procCommands();
       dmCmd = new DisplayClass.displayMethods();
@@ -858,7 +858,7 @@ namespace WelsaLix
     #region btnPreset_Click
     private void btnPreset_Click(object sender, RoutedEventArgs e)
     {
-      pressPresetBtn((sender as Button).Name.ToString());
+      pressPresetBtn((sender as Button).Name);
       ShowBlink(ModuleOf(sender));
     }
     #endregion
@@ -954,7 +954,7 @@ namespace WelsaLix
     #region btnOCP_Click
     private void btnOCP_Click(object sender, RoutedEventArgs e)
     {
-      string tQuery = (sender as Button).Name.ToString();
+      string tQuery = (sender as Button).Name;
 
       wrCommand = new CommClass.procCommands();
       dmCmd = new DisplayClass.displayMethods();
@@ -991,7 +991,7 @@ namespace WelsaLix
     #region channel selection and two-channel measurement
     private void SelectChan_Click(object sender, RoutedEventArgs e)
     {
-      string tName = (sender as RadioButton).Name.ToString();
+      string tName = (sender as RadioButton).Name;
       int iChan = ModuleOf(sender);
       bool tIsA = tName[tName.Length - 2] == 'A';
       globalVar.iChannelSelected[iChan] = tIsA ? 1 : 2;

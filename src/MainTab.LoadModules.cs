@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Security.Permissions;
-using system = System.Reflection;
 
 using WelsaLix.DataViewModel;
 
@@ -550,11 +549,11 @@ namespace WelsaLix
                     }
                     // decoding
                     string[] sArrayDesc = globalVar.sModuleDesc.Split('V');
-                    string sArrayVolt = sArrayDesc[0].ToString();
-                    string[] sArrayDesc2 = sArrayDesc[1].Substring(1).Split('A');
-                    string sArrayCurr = sArrayDesc2[0].ToString();
-                    string[] sArrayDesc3 = sArrayDesc2[1].Substring(1).Split('W');
-                    string sArrayPowr = sArrayDesc3[0].ToString();
+                    string sArrayVolt = sArrayDesc[0];
+                    string[] sArrayCurrDesc = sArrayDesc[1].Substring(1).Split('A');
+                    string sArrayCurr = sArrayCurrDesc[0];
+                    string[] sArrayPowrDesc = sArrayCurrDesc[1].Substring(1).Split('W');
+                    string sArrayPowr = sArrayPowrDesc[0];
                     globalVar.dVoltMaxLimit[j] = double.Parse(sArrayVolt) * 1.1; // rated voltage +10%
                     globalVar.dCurrMaxLimit[j] = double.Parse(sArrayCurr);
                     globalVar.dPowerMaxLimit[j] = double.Parse(sArrayPowr);
@@ -1322,7 +1321,7 @@ namespace WelsaLix
                 else if(tabMeasData2.Visibility == Visibility.Visible)
                     voltGraph[1] = tplotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
                 else if (tabMeasData4.Visibility == Visibility.Visible)
-                    voltGraph[1] = Microsoft.Research.DynamicDataDisplay.Plotter2DExtensions.AddLineGraph(plotter1, voltBindingSource, Colors.Cyan, 2, "Voltage");
+                    voltGraph[1] = plotter1.AddLineGraph(voltBindingSource, Colors.Cyan, 2, "Voltage");
 
                 currentPointCollection1 = new CurrentPointCollection();
                 updateCurrCollectionTimer1 = new System.Windows.Threading.DispatcherTimer();

@@ -46,7 +46,7 @@ namespace WelsaLix {
         internal Grid gridChassis1;
         internal Label wlblModeS1, chassisModel1, lblautoSeqResult, wlblREMs1;
         internal TextBox wtxtVoltS1, wtxtCurrS1, wtxtPowerS1;
-        internal Button wbtnMODE1, wbtnPreset1, wbtnSStop1, wbtnShort1, wbtnOPP1, wbtnOCP1, wbtnLOAD1, wbtnLimit1, wbtnDYN1, IbtnDYNsetting1, wbtnIncremecnt1, wbtnRange1, wbtnLEVEL1, wbtnConfig1, wbtnDecrement1, sWriteReadCommands1;
+        internal Button wbtnMODE1, wbtnPreset1, wbtnSStop1, wbtnShort1, wbtnOPP1, wbtnOCP1, wbtnLOAD1, wbtnLimit1, wbtnDYN1, wbtnDYNsetting1, wbtnIncrement1, wbtnRange1, wbtnLEVEL1, wbtnConfig1, wbtnDecrement1, sWriteReadCommands1;
         internal Ellipse wledDYN1, wledRng1, wledLVL1;
         internal ComboBox scomboCmdLine1;
         internal TextBlock stxtBlockReceive1;
@@ -55,7 +55,7 @@ namespace WelsaLix {
         internal Grid ochartDisplay1, ochartDisplay2, ochartDisplay3, ochartDisplay4;
         internal ChartPlotter oplotter1, oplotter2, oplotter3, oplotter4;
         internal HorizontalDateTimeAxis odateAxis1, odateAxis2, odateAxis3, odateAxis4;
-        internal Header oheaderTitile1, oheaderTitile2, oheaderTitile3, oheaderTitile4;
+        internal Header oheaderTitle1, oheaderTitle2, oheaderTitle3, oheaderTitle4;
         internal VerticalAxisTitle opowerLegend1, ocurrentLegend1, ovoltageLegend1, opowerLegend2, ocurrentLegend2, ovoltageLegend2;
         internal VerticalAxisTitle opowerLegend3, ocurrentLegend3, ovoltageLegend3, opowerLegend4, ocurrentLegend4, ovoltageLegend4;
         internal HorizontalAxisTitle ohAxisContent1, ohAxisContent2, ohAxisContent3, ohAxisContent4;
@@ -78,7 +78,7 @@ namespace WelsaLix {
         internal Grid tchartDisplay1, tchartDisplay2, tchartDisplay3, tchartDisplay4;
         internal ChartPlotter tplotter1, tplotter2, tplotter3, tplotter4;
         internal HorizontalDateTimeAxis tdateAxis1, tdateAxis2, tdateAxis3, tdateAxis4;
-        internal Header theaderTitile1, theaderTitile2, theaderTitile3, theaderTitile4;
+        internal Header theaderTitle1, theaderTitle2, theaderTitle3, theaderTitle4;
         internal VerticalAxisTitle tpowerLegend1, tcurrentLegend1, tvoltageLegend1, tpowerLegend2, tcurrentLegend2, tvoltageLegend2;
         internal VerticalAxisTitle tpowerLegend3, tcurrentLegend3, tvoltageLegend3, tpowerLegend4, tcurrentLegend4, tvoltageLegend4;
         internal HorizontalAxisTitle thAxisContent1, thAxisContent2, thAxisContent3, thAxisContent4;
@@ -102,7 +102,7 @@ namespace WelsaLix {
         internal Grid chartDisplay1, chartDisplay2, chartDisplay3, chartDisplay4;
         internal ChartPlotter plotter1, plotter2, plotter3, plotter4;
         internal HorizontalDateTimeAxis dateAxis1, dateAxis2, dateAxis3, dateAxis4;
-        internal Header headerTitile1, headerTitile2, headerTitile3, headerTitile4;
+        internal Header headerTitle1, headerTitle2, headerTitle3, headerTitle4;
         internal VerticalAxisTitle powerLegend1, currentLegend1, voltageLegend1, powerLegend2, currentLegend2, voltageLegend2;
         internal VerticalAxisTitle powerLegend3, currentLegend3, voltageLegend3, powerLegend4, currentLegend4, voltageLegend4;
         internal HorizontalAxisTitle hAxisContent1, hAxisContent2, hAxisContent3, hAxisContent4;
@@ -240,7 +240,7 @@ namespace WelsaLix {
         static readonly Dictionary<string, string> ControlTexts = new Dictionary<string, string> {
             { "MODE", "MODE" }, { "Preset", "PRESET" }, { "SStop", "START/STOP" }, { "LOAD", "LOAD" }, { "Limit", "LIMIT" },
             { "Short", "SHORT" }, { "DYN", "DYN" }, { "DYNsetting", "DYN SET" }, { "OPP", "OPP" }, { "Range", "RANGE" },
-            { "LEVEL", "LEVEL" }, { "OCP", "OCP" }, { "Config", "CONFIG" }, { "Increment", "\u25B2" }, { "Incremecnt", "\u25B2" },
+            { "LEVEL", "LEVEL" }, { "OCP", "OCP" }, { "Config", "CONFIG" }, { "Increment", "\u25B2" },
             { "Decrement", "\u25BC" }, { "DIM", "DIM" }, { "DIMSETTING", "DIM SET" }, { "FileOpen", "..." }, { "OpenTestFile", "OPEN FILE" },
             { "CmdMacro", "RUN MACRO" }, { "StopLoop", "STOP LOOP" }, { "WriteReadCommands", "SEND" }, { "sWriteReadCommands", "SEND" },
             { "VoltSet", "SET V" }, { "VoltSetD", "SET V" }, { "CurrSet", "SET A" }, { "CurrSetD", "SET A" },
@@ -250,7 +250,7 @@ namespace WelsaLix {
 
         static string DefaultText(string name) {
             string text;
-            if (ControlTexts.TryGetValue(Regex.Replace(Regex.Replace(name, "^(S|w|I|o|t|pS|s)?btn", ""), "[0-9]+[AB]?$", ""), out text)) return text;
+            if (ControlTexts.TryGetValue(Regex.Replace(Regex.Replace(name, "^(S|w|o|t|pS|s)?btn", ""), "[0-9]+[AB]?$", ""), out text)) return text;
             if (name.Contains("lblModel")) return name.StartsWith("PslblModel") ? "Module " + name[name.Length - 1] : null;
             if (name.Contains("lblMode")) return "CC";
             if (name.Contains("lblPower")) return "W";
@@ -427,10 +427,10 @@ namespace WelsaLix {
             ChartPlotter plotter = Field<ChartPlotter>(p + "plotter" + n);
             chart.Children.Add(plotter);
             plotter.HorizontalAxis = Field<HorizontalDateTimeAxis>(p + "dateAxis" + n);
-            Field<Header>(p + "headerTitile" + n).Content = "Module " + n; Field<HorizontalAxisTitle>(p + "hAxisContent" + n).Content = "Time";
+            Field<Header>(p + "headerTitle" + n).Content = "Module " + n; Field<HorizontalAxisTitle>(p + "hAxisContent" + n).Content = "Time";
             Field<VerticalAxisTitle>(p + "voltageLegend" + n).Content = "Voltage (V)"; Field<VerticalAxisTitle>(p + "currentLegend" + n).Content = "Current (A)";
             Field<VerticalAxisTitle>(p + "powerLegend" + n).Content = "Power (W)";
-            foreach (string part in new[] { "headerTitile", "voltageLegend", "currentLegend", "powerLegend", "hAxisContent" }) plotter.Children.Add(E(p + part + n));
+            foreach (string part in new[] { "headerTitle", "voltageLegend", "currentLegend", "powerLegend", "hAxisContent" }) plotter.Children.Add(E(p + part + n));
             Place(parent, chart, row, column);
             foreach (string key in new[] { n.ToString(), n + "A", n + "B" }) {
                 Grid log = Field<Grid>(p + "dataLogGrid" + (key.Length == 1 ? "S" : "D") + key);
@@ -583,8 +583,8 @@ namespace WelsaLix {
             wbtnOPP1 = NewButton(btnOPP_Click, btnOPP_MouseRightButtonDown);
             wbtnOCP1 = NewButton(btnOCP_Click, btnOCP_MouseRightButtonDown);
             wbtnLOAD1 = NewButton(btnLOAD_Click); wbtnLimit1 = NewButton(btnLimit_Click);
-            wbtnDYN1 = NewButton(btnDYN_Click); wledDYN1 = new Ellipse(); IbtnDYNsetting1 = NewButton(btnDYNsetting_Click);
-            wbtnIncremecnt1 = NewButton(btnIncrement_Click, btnIncDec_MouseRightButtonDown);
+            wbtnDYN1 = NewButton(btnDYN_Click); wledDYN1 = new Ellipse(); wbtnDYNsetting1 = NewButton(btnDYNsetting_Click);
+            wbtnIncrement1 = NewButton(btnIncrement_Click, btnIncDec_MouseRightButtonDown);
             wbtnRange1 = NewButton(btnRange_Click); wledRng1 = new Ellipse();
             wbtnLEVEL1 = NewButton(btnLEVEL_Click); wledLVL1 = new Ellipse();
             wbtnConfig1 = NewButton(btnConfig_Click);
@@ -595,8 +595,8 @@ namespace WelsaLix {
 
             scomboCmdLine1.IsEditable = true;
             gridChassis1.Children.Add(Column(chassisModel1, Row(wtxtVoltS1, wtxtCurrS1, wtxtPowerS1, wlblModeS1, wlblREMs1),
-                Wrap(wbtnMODE1, wbtnPreset1, wbtnSStop1, wbtnLOAD1, wbtnLimit1, wbtnShort1, Row(wbtnDYN1, wledDYN1), IbtnDYNsetting1, wbtnOPP1,
-                     Row(wbtnRange1, wledRng1), Row(wbtnLEVEL1, wledLVL1), wbtnOCP1, wbtnConfig1, wbtnIncremecnt1, wbtnDecrement1),
+                Wrap(wbtnMODE1, wbtnPreset1, wbtnSStop1, wbtnLOAD1, wbtnLimit1, wbtnShort1, Row(wbtnDYN1, wledDYN1), wbtnDYNsetting1, wbtnOPP1,
+                     Row(wbtnRange1, wledRng1), Row(wbtnLEVEL1, wledLVL1), wbtnOCP1, wbtnConfig1, wbtnIncrement1, wbtnDecrement1),
                 Row(scomboCmdLine1, sWriteReadCommands1), stxtBlockReceive1, lblautoSeqResult));
             wTabChassis1.Content = HelpDock(helpContents, chassisHelp1, "Module Help", aboutGui, gridChassis1);
             MainTabControl.Items.Add(wTabChassis1);
@@ -606,7 +606,7 @@ namespace WelsaLix {
             tabMeasData1 = new TabItem();
 
             // chart 1
-            ochartDisplay1 = new Grid(); oplotter1 = new ChartPlotter(); odateAxis1 = new HorizontalDateTimeAxis(); oheaderTitile1 = new Header();
+            ochartDisplay1 = new Grid(); oplotter1 = new ChartPlotter(); odateAxis1 = new HorizontalDateTimeAxis(); oheaderTitle1 = new Header();
             opowerLegend1 = new VerticalAxisTitle(); ocurrentLegend1 = new VerticalAxisTitle(); ovoltageLegend1 = new VerticalAxisTitle(); ohAxisContent1 = new HorizontalAxisTitle();
             odataLogGridS1 = new Grid(); ochkLogDataFile1 = NewLogCheckBox(); otxtInterval1 = NewCurrSetTextBox();
             ocomboChartColor1 = NewChartColorComboBox(); otxtPathFileName1 = NewCurrSetTextBox(); obtnFileOpen1 = NewFileOpenButton();
@@ -618,7 +618,7 @@ namespace WelsaLix {
             ocomboToggleChan1B = NewToggleChanComboBox();
 
             // chart 2
-            ochartDisplay2 = new Grid(); oplotter2 = new ChartPlotter(); odateAxis2 = new HorizontalDateTimeAxis(); oheaderTitile2 = new Header();
+            ochartDisplay2 = new Grid(); oplotter2 = new ChartPlotter(); odateAxis2 = new HorizontalDateTimeAxis(); oheaderTitle2 = new Header();
             opowerLegend2 = new VerticalAxisTitle(); ocurrentLegend2 = new VerticalAxisTitle(); ovoltageLegend2 = new VerticalAxisTitle(); ohAxisContent2 = new HorizontalAxisTitle();
             odataLogGridS2 = new Grid(); ochkLogDataFile2 = NewLogCheckBox(); otxtInterval2 = NewCurrSetTextBox();
             ocomboChartColor2 = NewChartColorComboBox(); otxtPathFileName2 = NewCurrSetTextBox(); obtnFileOpen2 = NewFileOpenButton();
@@ -630,7 +630,7 @@ namespace WelsaLix {
             ocomboToggleChan2B = NewToggleChanComboBox();
 
             // chart 3
-            ochartDisplay3 = new Grid(); oplotter3 = new ChartPlotter(); odateAxis3 = new HorizontalDateTimeAxis(); oheaderTitile3 = new Header();
+            ochartDisplay3 = new Grid(); oplotter3 = new ChartPlotter(); odateAxis3 = new HorizontalDateTimeAxis(); oheaderTitle3 = new Header();
             opowerLegend3 = new VerticalAxisTitle(); ocurrentLegend3 = new VerticalAxisTitle(); ovoltageLegend3 = new VerticalAxisTitle(); ohAxisContent3 = new HorizontalAxisTitle();
             odataLogGridS3 = new Grid(); ochkLogDataFile3 = NewLogCheckBox(); otxtInterval3 = NewCurrSetTextBox();
             ocomboChartColor3 = NewChartColorComboBox(); otxtPathFileName3 = NewCurrSetTextBox(); obtnFileOpen3 = NewFileOpenButton();
@@ -642,7 +642,7 @@ namespace WelsaLix {
             ocomboToggleChan3B = NewToggleChanComboBox();
 
             // chart 4
-            ochartDisplay4 = new Grid(); oplotter4 = new ChartPlotter(); odateAxis4 = new HorizontalDateTimeAxis(); oheaderTitile4 = new Header();
+            ochartDisplay4 = new Grid(); oplotter4 = new ChartPlotter(); odateAxis4 = new HorizontalDateTimeAxis(); oheaderTitle4 = new Header();
             opowerLegend4 = new VerticalAxisTitle(); ocurrentLegend4 = new VerticalAxisTitle(); ovoltageLegend4 = new VerticalAxisTitle(); ohAxisContent4 = new HorizontalAxisTitle();
             odataLogGridS4 = new Grid(); ochkLogDataFile4 = NewLogCheckBox(); otxtInterval4 = NewCurrSetTextBox();
             ocomboChartColor4 = NewChartColorComboBox(); otxtPathFileName4 = NewCurrSetTextBox(); obtnFileOpen4 = NewFileOpenButton();
@@ -663,7 +663,7 @@ namespace WelsaLix {
             tabMeasData2 = new TabItem();
 
             // chart 1
-            tchartDisplay1 = new Grid(); tplotter1 = new ChartPlotter(); tdateAxis1 = new HorizontalDateTimeAxis(); theaderTitile1 = new Header();
+            tchartDisplay1 = new Grid(); tplotter1 = new ChartPlotter(); tdateAxis1 = new HorizontalDateTimeAxis(); theaderTitle1 = new Header();
             tpowerLegend1 = new VerticalAxisTitle(); tcurrentLegend1 = new VerticalAxisTitle(); tvoltageLegend1 = new VerticalAxisTitle(); thAxisContent1 = new HorizontalAxisTitle();
             tdataLogGridS1 = new Grid(); tchkLogDataFile1 = NewLogCheckBox(); ttxtInterval1 = NewCurrSetTextBox();
             tcomboChartColor1 = NewChartColorComboBox(); ttxtPathFileName1 = NewCurrSetTextBox(); tbtnFileOpen1 = NewFileOpenButton();
@@ -675,7 +675,7 @@ namespace WelsaLix {
             tcomboToggleChan1B = NewToggleChanComboBox();
 
             // chart 2
-            tchartDisplay2 = new Grid(); tplotter2 = new ChartPlotter(); tdateAxis2 = new HorizontalDateTimeAxis(); theaderTitile2 = new Header();
+            tchartDisplay2 = new Grid(); tplotter2 = new ChartPlotter(); tdateAxis2 = new HorizontalDateTimeAxis(); theaderTitle2 = new Header();
             tpowerLegend2 = new VerticalAxisTitle(); tcurrentLegend2 = new VerticalAxisTitle(); tvoltageLegend2 = new VerticalAxisTitle(); thAxisContent2 = new HorizontalAxisTitle();
             tdataLogGridS2 = new Grid(); tchkLogDataFile2 = NewLogCheckBox(); ttxtInterval2 = NewCurrSetTextBox();
             tcomboChartColor2 = NewChartColorComboBox(); ttxtPathFileName2 = NewCurrSetTextBox(); tbtnFileOpen2 = NewFileOpenButton();
@@ -687,7 +687,7 @@ namespace WelsaLix {
             tcomboToggleChan2B = NewToggleChanComboBox();
 
             // chart 3
-            tchartDisplay3 = new Grid(); tplotter3 = new ChartPlotter(); tdateAxis3 = new HorizontalDateTimeAxis(); theaderTitile3 = new Header();
+            tchartDisplay3 = new Grid(); tplotter3 = new ChartPlotter(); tdateAxis3 = new HorizontalDateTimeAxis(); theaderTitle3 = new Header();
             tpowerLegend3 = new VerticalAxisTitle(); tcurrentLegend3 = new VerticalAxisTitle(); tvoltageLegend3 = new VerticalAxisTitle(); thAxisContent3 = new HorizontalAxisTitle();
             tdataLogGridS3 = new Grid(); tchkLogDataFile3 = NewLogCheckBox(); ttxtInterval3 = NewCurrSetTextBox();
             tcomboChartColor3 = NewChartColorComboBox(); ttxtPathFileName3 = NewCurrSetTextBox(); tbtnFileOpen3 = NewFileOpenButton();
@@ -699,7 +699,7 @@ namespace WelsaLix {
             tcomboToggleChan3B = NewToggleChanComboBox();
 
             // chart 4
-            tchartDisplay4 = new Grid(); tplotter4 = new ChartPlotter(); tdateAxis4 = new HorizontalDateTimeAxis(); theaderTitile4 = new Header();
+            tchartDisplay4 = new Grid(); tplotter4 = new ChartPlotter(); tdateAxis4 = new HorizontalDateTimeAxis(); theaderTitle4 = new Header();
             tpowerLegend4 = new VerticalAxisTitle(); tcurrentLegend4 = new VerticalAxisTitle(); tvoltageLegend4 = new VerticalAxisTitle(); thAxisContent4 = new HorizontalAxisTitle();
             tdataLogGridS4 = new Grid(); tchkLogDataFile4 = NewLogCheckBox(); ttxtInterval4 = NewCurrSetTextBox();
             tcomboChartColor4 = NewChartColorComboBox(); ttxtPathFileName4 = NewCurrSetTextBox(); tbtnFileOpen4 = NewFileOpenButton();
@@ -722,7 +722,7 @@ namespace WelsaLix {
             measSecGrid = new Grid();
 
             // chart 1
-            chartDisplay1 = new Grid(); plotter1 = new ChartPlotter(); dateAxis1 = new HorizontalDateTimeAxis(); headerTitile1 = new Header();
+            chartDisplay1 = new Grid(); plotter1 = new ChartPlotter(); dateAxis1 = new HorizontalDateTimeAxis(); headerTitle1 = new Header();
             powerLegend1 = new VerticalAxisTitle(); currentLegend1 = new VerticalAxisTitle(); voltageLegend1 = new VerticalAxisTitle(); hAxisContent1 = new HorizontalAxisTitle();
             dataLogGridS1 = new Grid(); chkLogDataFile1 = NewLogCheckBox(); txtInterval1 = NewCurrSetTextBox();
             comboChartColor1 = NewChartColorComboBox(); txtPathFileName1 = NewCurrSetTextBox(); btnFileOpen1 = NewFileOpenButton();
@@ -734,7 +734,7 @@ namespace WelsaLix {
             comboToggleChan1B = NewToggleChanComboBox();
 
             // chart 3
-            chartDisplay3 = new Grid(); plotter3 = new ChartPlotter(); dateAxis3 = new HorizontalDateTimeAxis(); headerTitile3 = new Header();
+            chartDisplay3 = new Grid(); plotter3 = new ChartPlotter(); dateAxis3 = new HorizontalDateTimeAxis(); headerTitle3 = new Header();
             powerLegend3 = new VerticalAxisTitle(); currentLegend3 = new VerticalAxisTitle(); voltageLegend3 = new VerticalAxisTitle(); hAxisContent3 = new HorizontalAxisTitle();
             dataLogGridS3 = new Grid(); chkLogDataFile3 = NewLogCheckBox(); txtInterval3 = NewCurrSetTextBox();
             comboChartColor3 = NewChartColorComboBox(); txtPathFileName3 = NewCurrSetTextBox(); btnFileOpen3 = NewFileOpenButton();
@@ -746,7 +746,7 @@ namespace WelsaLix {
             comboToggleChan3B = NewToggleChanComboBox();
 
             // chart 2
-            chartDisplay2 = new Grid(); plotter2 = new ChartPlotter(); dateAxis2 = new HorizontalDateTimeAxis(); headerTitile2 = new Header();
+            chartDisplay2 = new Grid(); plotter2 = new ChartPlotter(); dateAxis2 = new HorizontalDateTimeAxis(); headerTitle2 = new Header();
             powerLegend2 = new VerticalAxisTitle(); currentLegend2 = new VerticalAxisTitle(); voltageLegend2 = new VerticalAxisTitle(); hAxisContent2 = new HorizontalAxisTitle();
             dataLogGridS2 = new Grid(); chkLogDataFile2 = NewLogCheckBox(); txtInterval2 = NewCurrSetTextBox();
             comboChartColor2 = NewChartColorComboBox(); txtPathFileName2 = NewCurrSetTextBox(); btnFileOpen2 = NewFileOpenButton();
@@ -758,7 +758,7 @@ namespace WelsaLix {
             comboToggleChan2B = NewToggleChanComboBox();
 
             // chart 4
-            chartDisplay4 = new Grid(); plotter4 = new ChartPlotter(); dateAxis4 = new HorizontalDateTimeAxis(); headerTitile4 = new Header();
+            chartDisplay4 = new Grid(); plotter4 = new ChartPlotter(); dateAxis4 = new HorizontalDateTimeAxis(); headerTitle4 = new Header();
             powerLegend4 = new VerticalAxisTitle(); currentLegend4 = new VerticalAxisTitle(); voltageLegend4 = new VerticalAxisTitle(); hAxisContent4 = new HorizontalAxisTitle();
             dataLogGridS4 = new Grid(); chkLogDataFile4 = NewLogCheckBox(); txtInterval4 = NewCurrSetTextBox();
             comboChartColor4 = NewChartColorComboBox(); txtPathFileName4 = NewCurrSetTextBox(); btnFileOpen4 = NewFileOpenButton();
